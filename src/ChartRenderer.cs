@@ -256,16 +256,14 @@ namespace DorlaTra
 				// Rounded down to a multiple of ten minutes, so 1-minute ticks line up with the
 				// 10-minute layout.
 				result.DateOrigin = startDate.AddMilliseconds(-startDate.Millisecond).AddSeconds(-startDate.Second).AddMinutes(-(startDate.Minute % 10));
-				// The minutes removed from the origin are added again on top of a span that
-				// already includes them, so the extent may pass the end by up to 9 extra ticks.
-				result.Marks = Convert.ToInt32(Math.Ceiling(endDate.Subtract(result.DateOrigin).TotalMinutes + (startDate.Minute % 10)));
+				result.Marks = Convert.ToInt32(Math.Ceiling(endDate.Subtract(result.DateOrigin).TotalMinutes));
 				result.DateExtent = result.DateOrigin.AddMinutes(result.Marks);
 				result.MajorFormat = "h:mm"; result.MinorFormat = "mm";
 			} else
 			if ((dateInterval.TotalMinutes / 10) <= MAX_HORIZONTAL_MARKERS) {
 				result.TimeInterval = TimeSpan.FromMinutes(10);
 				result.DateOrigin = startDate.AddMilliseconds(-startDate.Millisecond).AddSeconds(-startDate.Second).AddMinutes(-(startDate.Minute % 10));
-				result.Marks = Convert.ToInt32(Math.Ceiling((endDate.Subtract(result.DateOrigin).TotalMinutes + (startDate.Minute % 10)) / 10));
+				result.Marks = Convert.ToInt32(Math.Ceiling(endDate.Subtract(result.DateOrigin).TotalMinutes / 10));
 				result.DateExtent = result.DateOrigin.AddMinutes(result.Marks * 10);
 				result.MajorFormat = "h:mm"; result.MinorFormat = "mm";
 			} else

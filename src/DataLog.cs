@@ -284,7 +284,8 @@ namespace DorlaTra {
                 logFileInfo.Refresh();
                 if (logFileInfo.Exists) logFileInfo.Delete();
 
-                // Rename the new file to the old file name
+                // Rename the new file to the old file name (its state was read before it was written)
+                newInfo.Refresh();
                 newInfo.MoveTo(logFileInfo.FullName);
 
                 lastSaveAttempt = DateTime.Now;

@@ -296,5 +296,4 @@ namespace DorlaTra {
     public delegate void JobCompletedEventHandler(object sender, JobCompletedEventArgs e);
     public delegate void JobFailedEventHandler(object sender, JobFailedEventArgs e);
     public delegate void MonitoringErrorEventHandler(object sender, MonitoringErrorEventArgs e);
-    public delegate void ReportUpdatedEventHandler(object sender, ReportUpdatedEventArgs e);
 }

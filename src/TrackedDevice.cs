@@ -1210,8 +1210,8 @@ namespace DorlaTra
 						for (int i = 0; i < results; i++)
 						{
 							LinearizationPoint lp = new LinearizationPoint();
-							lp.InputValue = GetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.GET_PT_1_INPUT + (i * 2)));
-							lp.DisplayValue = GetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.GET_PT_1_DISPLAY + (i * 2)));
+							lp.InputValue = GetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.GET_LINEAR_INPUT_1 + (i * 2)));
+							lp.DisplayValue = GetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.GET_LINEAR_DISPLAY_1 + (i * 2)));
 							inputSettings.LinearizationPoints.Add(lp);
 						}
 					}
@@ -1259,8 +1259,8 @@ namespace DorlaTra
 						for (int i = 0; i < numberOfPoints; i++)
 						{
 							LinearizationPoint lp = settings.LinearizationPoints[i];
-							SetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.SET_PT_1_INPUT + (i * 2)), lp.InputValue);
-							SetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.SET_PT_1_DISPLAY + (i * 2)), lp.DisplayValue);
+							SetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.SET_LINEAR_INPUT_1 + (i * 2)), lp.InputValue);
+							SetModbusValue(ref mbusProtocol, (CommandTypeEnum)((int)CommandTypeEnum.SET_LINEAR_DISPLAY_1 + (i * 2)), lp.DisplayValue);
 						}
 
 						// Finally, save the flash records and force a device reboot

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DorlaTra.Tests
+{
+	public class MainFormTests
+	{
+		/// <summary>
+		/// The data log is static state, so the window restores it in a fresh AppDomain.
+		/// </summary>
+		[Fact]
+		public void RestoresTheDataLogIntoTheListAndSavesItOnClose()
+		{
+			AppDomain domain = AppDomain.CreateDomain("MainFormRestore", null, AppDomain.CurrentDomain.SetupInformation);
+			try
+			{
+				domain.DoCallBack(new CrossAppDomainDelegate(RestoreAndSave));
+				Assert.Null(domain.GetData("failure"));
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		private static void RestoreAndSave()
+		{
+			try
+			{
+				RestoreAndSaveInThisDomain();
+			}
+			catch (Exception e)
+			{
+				AppDomain.CurrentDomain.SetData("failure", e.ToString());
+			}
+		}
+
+		private static void RestoreAndSaveInThisDomain()
+		{
+			string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "SelmeNix/DorlaTra");
+			string path = Path.Combine(dir, "datalog.dat");
+			Directory.CreateDirectory(dir);
+			byte[] previous = File.Exists(path) ? File.ReadAllBytes(path) : null;
+			try
+			{
+				TrackedDevice tank = NewDevice("Tank", "127.0.0.201");
+				tank.MACAddressRaw = new byte[] { 0, 1, 2, 3, 4, 5 };
+				tank.LoggedData.AddLogRecord(DateTime.Now.AddMinutes(-2), 10f);
+				tank.LoggedData.AddLogRecord(DateTime.Now.AddMinutes(-1), 12.5f);
+				AlarmConfiguration alarm = new AlarmConfiguration();
+				alarm.AlarmGuid = Guid.NewGuid();
+				alarm.ThresholdValue = 40f;
+				alarm.RecipientList.Add("ops@example.com");
+				tank.Alarms.Add(alarm);
+				AlarmLog log = new AlarmLog();
+				log.AlarmGuid = alarm.AlarmGuid;
+				log.TriggerDate = DateTime.Now.AddMinutes(-1);
+				log.AlarmText = "Tank went above 40";
+				tank.AlarmLogs.Add(log);
+				TrackedDevice pump = NewDevice("Pump", "127.0.0.202");
+
+				ReportConfiguration report = new ReportConfiguration();
+				report.ReportGuid = Guid.NewGuid();
+				report.EmailSubject = "Daily flow";
+				report.RecipientList.Add("boss@example.com");
+				ReportDeviceInfo info = new ReportDeviceInfo();
+				info.DeviceGuid = pump.DeviceGuid;
+				report.DeviceInfoList.Add(info);
+
+				EmailConfiguration email = new EmailConfiguration();
+				email.Host = "127.0.0.1";
+				email.FromAddress = "dorlatra@example.com";
+
+				object[] objs = new object[] { 3, email.Serialize_V3(),
+					new object[][] { tank.Serialize_V3(), pump.Serialize_V3() }, new object[][] { report.Serialize_V3() } };
+				using (FileStream fs = new FileStream(path, FileMode.Create))
+					new BinaryFormatter().Serialize(fs, objs);
+
+				MainForm form = new MainForm();
+				Assert.True(form.Initialized);
+				ListView list = (ListView)form.Controls.Find("lstDevices", true)[0];
+				List<string> names = new List<string>();
+				foreach (ListViewItem item in list.Items)
+				{
+					names.Add(item.Text);
+					Assert.True(((TrackedDevice)item.Tag).Enabled);
+				}
+				names.Sort();
+				Assert.Equal(new string[] { "Pump", "Tank" }, names.ToArray());
+
+				form.Show();
+				form.Close();
+
+				using (FileStream fs = new FileStream(path, FileMode.Open))
+					objs = (object[])new BinaryFormatter().Deserialize(fs);
+				Assert.Equal(3, (int)objs[0]);
+				Assert.Equal("127.0.0.1", EmailConfiguration.Deserialize_V3((object[])objs[1]).Host);
+				Dictionary<string, TrackedDevice> saved = new Dictionary<string, TrackedDevice>();
+				foreach (object[] values in (object[][])objs[2])
+				{
+					TrackedDevice device = TrackedDevice.Deserialize_V3(values);
+					saved.Add(device.DeviceName, device);
+				}
+				Assert.Equal(2, saved.Count);
+				Assert.Equal(tank.DeviceGuid, saved["Tank"].DeviceGuid);
+				Assert.Equal("00-01-02-03-04-05", saved["Tank"].MACAddress);
+				Assert.Equal(2, saved["Tank"].LoggedData.LogRecordCount);
+				Assert.Equal(alarm.AlarmGuid, saved["Tank"].Alarms[0].AlarmGuid);
+				Assert.Equal("Tank went above 40", saved["Tank"].AlarmLogs[0].AlarmText);
+				Assert.Equal(IPAddress.Parse("127.0.0.202"), saved["Pump"].IPAddress);
+				ReportConfiguration savedReport = ReportConfiguration.Deserialize_V3(((object[][])objs[3])[0]);
+				Assert.Equal("Daily flow", savedReport.EmailSubject);
+				Assert.Equal(pump.DeviceGuid, savedReport.DeviceInfoList[0].DeviceGuid);
+			}
+			finally
+			{
+				if (previous != null)
+					File.WriteAllBytes(path, previous);
+				else
+					File.Delete(path);
+			}
+		}
+
+		private static TrackedDevice NewDevice(string name, string ipAddress)
+		{
+			TrackedDevice device = new TrackedDevice();
+			device.DeviceGuid = Guid.NewGuid();
+			device.DeviceName = name;
+			device.IPAddress = IPAddress.Parse(ipAddress);
+			return device;
+		}
+	}
+}
