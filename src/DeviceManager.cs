@@ -14,7 +14,6 @@ namespace DorlaTra
     /// </summary>
     public abstract class DeviceManager
     {
-        private const String multiCastIP = "224.0.5.128";
         private const int discoveryPort = 2362;
         private static object lockObj = new object();	// Lock to control access to static vars below.
         private static Socket discoverySocket = null;	// The socket used for discovery.
@@ -287,7 +286,7 @@ namespace DorlaTra
                 }
 
                 // Send the packet.
-                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(multiCastIP), discoveryPort);
+                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(Properties.Settings.Default.DiscoveryAddress), discoveryPort);
                 try
                 {
                     DiscoverySocket.SendTo(packet, remoteEP);

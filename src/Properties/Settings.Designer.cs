@@ -38,6 +38,15 @@ namespace DorlaTra.Properties {
                 return ((bool)(this["EnableSmartOilReport"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("224.0.5.128")]
+        public string DiscoveryAddress {
+            get {
+                return ((string)(this["DiscoveryAddress"]));
+            }
+        }
     }
 }
 
