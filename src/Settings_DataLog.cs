@@ -298,6 +298,7 @@ namespace DorlaTra
         private void configureEmailNotifications_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Settings_EmailConfiguration emailForm = new Settings_EmailConfiguration();
+            emailForm.dataLogForm = this;
             emailForm.ShowDialog(this);
         }
 

@@ -23,6 +23,11 @@ namespace DorlaTra
         private DataGridViewTextBoxColumn input;
         private DataGridViewTextBoxColumn span;
         private NumericUpDown samplePeriod;
+        private Button capture4mAInputBtn;
+        private Button capture20mAInputBtn;
+        private Button capture1VInputBtn;
+        private Button capture5VInputBtn;
+        private Button capture10VInputBtn;
 
         protected override void Dispose(bool disposing)
         {
@@ -49,6 +54,11 @@ namespace DorlaTra
             this.inputList = new System.Windows.Forms.ComboBox();
             this.samplePeriodLbl = new System.Windows.Forms.Label();
             this.samplePeriod = new System.Windows.Forms.NumericUpDown();
+            this.capture4mAInputBtn = new System.Windows.Forms.Button();
+            this.capture20mAInputBtn = new System.Windows.Forms.Button();
+            this.capture1VInputBtn = new System.Windows.Forms.Button();
+            this.capture5VInputBtn = new System.Windows.Forms.Button();
+            this.capture10VInputBtn = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.linearGridView)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.samplePeriod)).BeginInit();
             this.SuspendLayout();
@@ -226,14 +236,69 @@ namespace DorlaTra
             0,
             0});
             // 
+            // capture4mAInputBtn
+            // 
+            this.capture4mAInputBtn.Location = new System.Drawing.Point(330, 157);
+            this.capture4mAInputBtn.Name = "capture4mAInputBtn";
+            this.capture4mAInputBtn.Size = new System.Drawing.Size(87, 23);
+            this.capture4mAInputBtn.TabIndex = 15;
+            this.capture4mAInputBtn.Text = "Capture 4mA";
+            this.capture4mAInputBtn.UseVisualStyleBackColor = true;
+            this.capture4mAInputBtn.Click += new System.EventHandler(this.capture4mAInputBtn_Click);
+            // 
+            // capture20mAInputBtn
+            // 
+            this.capture20mAInputBtn.Location = new System.Drawing.Point(330, 186);
+            this.capture20mAInputBtn.Name = "capture20mAInputBtn";
+            this.capture20mAInputBtn.Size = new System.Drawing.Size(87, 23);
+            this.capture20mAInputBtn.TabIndex = 16;
+            this.capture20mAInputBtn.Text = "Capture 20mA";
+            this.capture20mAInputBtn.UseVisualStyleBackColor = true;
+            this.capture20mAInputBtn.Click += new System.EventHandler(this.capture20mAInputBtn_Click);
+            // 
+            // capture1VInputBtn
+            // 
+            this.capture1VInputBtn.Location = new System.Drawing.Point(330, 215);
+            this.capture1VInputBtn.Name = "capture1VInputBtn";
+            this.capture1VInputBtn.Size = new System.Drawing.Size(87, 23);
+            this.capture1VInputBtn.TabIndex = 17;
+            this.capture1VInputBtn.Text = "Capture 1V";
+            this.capture1VInputBtn.UseVisualStyleBackColor = true;
+            this.capture1VInputBtn.Click += new System.EventHandler(this.capture1VInputBtn_Click);
+            // 
+            // capture5VInputBtn
+            // 
+            this.capture5VInputBtn.Location = new System.Drawing.Point(330, 244);
+            this.capture5VInputBtn.Name = "capture5VInputBtn";
+            this.capture5VInputBtn.Size = new System.Drawing.Size(87, 23);
+            this.capture5VInputBtn.TabIndex = 18;
+            this.capture5VInputBtn.Text = "Capture 5V";
+            this.capture5VInputBtn.UseVisualStyleBackColor = true;
+            this.capture5VInputBtn.Click += new System.EventHandler(this.capture5VInputBtn_Click);
+            // 
+            // capture10VInputBtn
+            // 
+            this.capture10VInputBtn.Location = new System.Drawing.Point(330, 273);
+            this.capture10VInputBtn.Name = "capture10VInputBtn";
+            this.capture10VInputBtn.Size = new System.Drawing.Size(87, 23);
+            this.capture10VInputBtn.TabIndex = 19;
+            this.capture10VInputBtn.Text = "Capture 10V";
+            this.capture10VInputBtn.UseVisualStyleBackColor = true;
+            this.capture10VInputBtn.Click += new System.EventHandler(this.capture10VInputBtn_Click);
+            // 
             // Settings_Input
             // 
             this.AcceptButton = this.btnSave;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(332, 384);
+            this.ClientSize = new System.Drawing.Size(429, 384);
             this.ControlBox = false;
+            this.Controls.Add(this.capture4mAInputBtn);
+            this.Controls.Add(this.capture20mAInputBtn);
+            this.Controls.Add(this.capture1VInputBtn);
+            this.Controls.Add(this.capture5VInputBtn);
+            this.Controls.Add(this.capture10VInputBtn);
             this.Controls.Add(this.samplePeriod);
             this.Controls.Add(this.samplePeriodLbl);
             this.Controls.Add(this.btnApply);

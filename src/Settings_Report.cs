@@ -321,7 +321,7 @@ namespace DorlaTra
         }
 
         /// <summary>
-        /// Only this link sets reportForm on the configuration dialog.
+        /// Both email links set reportForm, so the dialog refreshes this form's email box.
         /// </summary>
         private void editConfigurationLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
@@ -333,6 +333,7 @@ namespace DorlaTra
         private void configureEmailNotifications_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Settings_EmailConfiguration d = new Settings_EmailConfiguration();
+            d.reportForm = this;
             d.ShowDialog(this);
         }
 

@@ -81,6 +81,7 @@ namespace DorlaTra.Tests
 				using (FileStream fs = new FileStream(path, FileMode.Create))
 					new BinaryFormatter().Serialize(fs, objs);
 
+				Dialogs.PointDiscoveryAtThisMachine();
 				MainForm form = new MainForm();
 				Assert.True(form.Initialized);
 				ListView list = (ListView)form.Controls.Find("lstDevices", true)[0];
@@ -124,6 +125,84 @@ namespace DorlaTra.Tests
 				else
 					File.Delete(path);
 			}
+		}
+
+		[Fact]
+		public void AddsADeviceByHandAndRemovesItAfterAYes()
+		{
+			Dialogs.PointDiscoveryAtThisMachine();
+			MainForm form = new MainForm();
+			form.Show();
+			try
+			{
+				ListView list = Dialogs.Find<ListView>(form, "lstDevices");
+				Dialogs.WhenOpen("Settings_Connections", delegate(Form dialog) { ((BaseForm)dialog).btnCancel_Click(null, null); });
+				Dialogs.Find<Button>(form, "btnAddDevice").PerformClick();
+
+				TrackedDevice device = (TrackedDevice)list.SelectedItems[0].Tag;
+				Assert.Equal("Device " + DeviceManager.GetDeviceList().Count, device.DeviceName);
+				Assert.Same(device, DeviceManager.GetDevice(device.DeviceGuid));
+				Assert.True(device.Enabled);
+
+				Dialogs.WhenOpen("MessageBoxForm", delegate(Form box) { box.DialogResult = DialogResult.Yes; });
+				Dialogs.Find<Button>(form, "btnRemoveDevice").PerformClick();
+				Assert.Equal(0, list.Items.Count);
+				Assert.Null(DeviceManager.GetDevice(device.DeviceGuid));
+				Assert.False(device.Enabled);
+			}
+			finally
+			{
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void AlarmPopsUpOnceAndKeepsTriggersOnlyForAPendingEmail()
+		{
+			Dialogs.PointDiscoveryAtThisMachine();
+			TrackedDevice device = NewDevice("Fryer", "127.0.0.203");
+			AlarmConfiguration popupOnly = NewTriggeredAlarm(false);
+			AlarmConfiguration popupAndEmail = NewTriggeredAlarm(true);
+			device.Alarms.Add(popupOnly);
+			device.Alarms.Add(popupAndEmail);
+			MainForm form = new MainForm();
+			form.Show();
+			DeviceManager.LoadKnownDevice(device);
+			try
+			{
+				int popups = 0;
+				foreach (AlarmConfiguration alarm in device.Alarms)
+				{
+					Dialogs.WhenOpen("MessageBoxForm", delegate(Form box) { popups++; box.DialogResult = DialogResult.OK; });
+					DeviceManager.NotifyDeviceAlarmChanged(device.DeviceGuid, alarm);
+					Assert.False(alarm.PopupNeedsDisplayed);
+				}
+				Assert.Equal(2, popups);
+				Assert.Empty(popupOnly.TriggerValuesList);
+				Assert.Single(popupAndEmail.TriggerTimesList);
+
+				// Already shown: no second popup
+				DeviceManager.NotifyDeviceAlarmChanged(device.DeviceGuid, popupAndEmail);
+				Assert.Equal(2, popups);
+			}
+			finally
+			{
+				form.Close();
+				MonitoringEngine.Engine.RemoveJob(device);
+				DeviceManager.RemoveDevice(device);
+			}
+		}
+
+		private static AlarmConfiguration NewTriggeredAlarm(bool emailNeedsSent)
+		{
+			AlarmConfiguration alarm = new AlarmConfiguration();
+			alarm.AlarmGuid = Guid.NewGuid();
+			alarm.EnablePopup = true;
+			alarm.PopupNeedsDisplayed = true;
+			alarm.EmailNeedsSent = emailNeedsSent;
+			alarm.TriggerValuesList.Add(48f);
+			alarm.TriggerTimesList.Add(DateTime.Now);
+			return alarm;
 		}
 
 		private static TrackedDevice NewDevice(string name, string ipAddress)

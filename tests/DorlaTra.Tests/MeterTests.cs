@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -14,9 +13,7 @@ namespace DorlaTra.Tests
 		[Fact]
 		public void DiscoveryAddsANewMeterAndASecondAnswerUpdatesIt()
 		{
-			// Discovery goes to the stand-in, not to the multicast address
-			ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(DeviceManager).Assembly.GetType("DorlaTra.Properties.Settings").GetProperty("Default").GetValue(null, null);
-			settings["DiscoveryAddress"] = "127.0.0.9";
+			Dialogs.PointDiscoveryAtThisMachine();
 			MeterStandIn meter = Meters.Start("127.0.0.9", ProductTypeEnum.DIGACOM_T, true, 5);
 			AutoResetEvent answered = new AutoResetEvent(false);
 			DeviceDiscoveredEventArgs last = null;

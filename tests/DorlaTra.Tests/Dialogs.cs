@@ -1,0 +1,79 @@
+using System;
+using System.Configuration;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace DorlaTra.Tests
+{
+	/// <summary>
+	/// Drives the program's windows as a user would: finds controls, raises their events and
+	/// answers dialogs (message boxes included) that a click opens.
+	/// </summary>
+	public static class Dialogs
+	{
+		public static T Find<T>(Control form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true)[0];
+		}
+
+		/// <summary>
+		/// Raises a control's event through its protected On... method, as a click or key does.
+		/// </summary>
+		public static void Raise(Control control, string onMethod, EventArgs e)
+		{
+			control.GetType().GetMethod(onMethod, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new Type[] { e.GetType() }, null)
+				.Invoke(control, new object[] { e });
+		}
+
+		public static void ClickLink(LinkLabel link)
+		{
+			Raise(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
+		}
+
+		/// <summary>
+		/// Runs the action once a form of the named type (MessageBoxForm for a message box) is open.
+		/// </summary>
+		public static void WhenOpen(string typeName, Action<Form> action)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms)
+				{
+					if (form.GetType().Name == typeName && form.Visible)
+					{
+						timer.Stop();
+						timer.Dispose();
+						action(form);
+						return;
+					}
+				}
+			};
+			timer.Start();
+		}
+
+		/// <summary>
+		/// Shows a settings dialog over a parent the way the main window does, runs the action
+		/// once it has loaded, and returns when it closes.
+		/// </summary>
+		public static void ShowWithMask(BaseForm dialog, TrackedDevice device, Action action)
+		{
+			using (Form parent = new Form())
+			{
+				parent.Show();
+				dialog.Shown += delegate { action(); };
+				dialog.ShowWithMask(parent, device);
+			}
+		}
+
+		/// <summary>
+		/// Discovery goes to this machine (127.0.0.9), never to the multicast address.
+		/// </summary>
+		public static void PointDiscoveryAtThisMachine()
+		{
+			ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(DeviceManager).Assembly.GetType("DorlaTra.Properties.Settings").GetProperty("Default").GetValue(null, null);
+			settings["DiscoveryAddress"] = "127.0.0.9";
+		}
+	}
+}
