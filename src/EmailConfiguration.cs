@@ -119,6 +119,8 @@ namespace DorlaTra
           catch(Exception e) {return false;}
           
           mail.IsBodyHtml = true;
+          // UTF-8 is sent base64-encoded, so no body line passes the SMTP line limit
+          mail.BodyEncoding = Encoding.UTF8;
 
           bool subjectIsSet = false;
 
@@ -263,6 +265,8 @@ namespace DorlaTra
 
           mail.Subject = report.EmailSubject;
           mail.IsBodyHtml = true;
+          // UTF-8 is sent base64-encoded, so no body line passes the SMTP line limit
+          mail.BodyEncoding = Encoding.UTF8;
 
           htmlForBody.Append("<html><head></head><body>");
 
@@ -452,15 +456,17 @@ namespace DorlaTra
         float value = 0;
         foreach(SmartOilRecord record in smartOilRecord)
         {
-          // If a row has no reading at or before its time, it carries the value of the reading
-          // that ended the previous scan. The first row starts at 0.
+          // A row with no new reading at or before its time keeps the previous row's level. The
+          // first row starts at 0.
           record.FreshOilLevel = value;
           for (; i < logRecords.Count; ++i)
           {
             LogRecord log = logRecords[i];
-            value = log.Value;
             if (DateTime.Compare(log.EventTime, record.FilterOnDate) <= 0)
+            {
+              value = log.Value;
               record.FreshOilLevel = log.Value;
+            }
             else
               break;
           }
@@ -479,9 +485,11 @@ namespace DorlaTra
           for (; i < logRecords.Count; ++i)
           {
             LogRecord log = logRecords[i];
-            value = log.Value;
             if (DateTime.Compare(log.EventTime, record.FilterOnDate) <= 0)
+            {
+              value = log.Value;
               record.UsedOilLevel = log.Value;
+            }
             else
               break;
           }
@@ -514,6 +522,8 @@ namespace DorlaTra
 
           mail.Subject = report.EmailSubject;
           mail.IsBodyHtml = true;
+          // UTF-8 is sent base64-encoded, so no body line passes the SMTP line limit
+          mail.BodyEncoding = Encoding.UTF8;
 
           htmlForBody.Append("<html><head></head><body>");
 

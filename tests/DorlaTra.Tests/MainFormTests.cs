@@ -146,7 +146,7 @@ namespace DorlaTra.Tests
 
 				Dialogs.WhenOpen("MessageBoxForm", delegate(Form box) { box.DialogResult = DialogResult.Yes; });
 				Dialogs.Find<Button>(form, "btnRemoveDevice").PerformClick();
-				Assert.Equal(0, list.Items.Count);
+				Assert.Empty(list.Items);
 				Assert.Null(DeviceManager.GetDevice(device.DeviceGuid));
 				Assert.False(device.Enabled);
 			}
