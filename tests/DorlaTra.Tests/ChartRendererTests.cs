@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using Xunit;
 
 namespace DorlaTra.Tests
@@ -31,6 +32,44 @@ namespace DorlaTra.Tests
 			Assert.Equal(marks, axis.Marks);
 			Assert.Equal(axis.DateOrigin.AddSeconds(stepSeconds * marks).AddMonths(stepMonths * marks), axis.DateExtent);
 			Assert.Equal((int)Math.Ceiling(marks / 4.0), axis.MajorFrequency);
+		}
+
+		/// <summary>
+		/// A rate chart plots the readings; an accumulated-time chart plots the seconds spent
+		/// within the thresholds, here 60 more each minute.
+		/// </summary>
+		[Fact]
+		public void ChartPlotsTheReadingsOrTheAccumulatedTime()
+		{
+			DateTime start = new DateTime(2026, 3, 2, 10, 0, 0);
+			TrackedDevice device = new TrackedDevice();
+			for (int i = 0; i <= 10; i++)
+				device.LoggedData.AddLogRecord(start.AddMinutes(i), 50);
+			device.LoggedData.AccumulatedMinThresholdValue = 10;
+			device.LoggedData.AccumulatedMaxThresholdValue = 100;
+
+			// 172 pixels tall with a 28 pixel axis and a 10 pixel margin: 134 for the values
+			Bitmap rate = ChartRenderer.DrawChart(200, 172, device, start, start.AddMinutes(10), 0, 600);
+			device.ChartType = ChartTypeEnum.ACCUM_TIME_CHART;
+			Bitmap accumulated = ChartRenderer.DrawChart(200, 172, device, start, start.AddMinutes(10), 0, 600);
+
+			Assert.Equal(172 - 28 - (int)Math.Floor(50 * 134 / 600.0), LineRow(rate, 100));
+			Assert.InRange(LineRow(accumulated, 100), 172 - 28 - 68, 172 - 28 - 66);
+			Assert.Equal(-1, LineRow(ChartRenderer.DrawChart(200, 172, new TrackedDevice(), start, start.AddMinutes(10), 0, 600), 100));
+		}
+
+		/// <summary>
+		/// The row where the chart line (blue) crosses the column, or -1.
+		/// </summary>
+		private static int LineRow(Bitmap chart, int x)
+		{
+			for (int y = 0; y < chart.Height; y++)
+			{
+				Color c = chart.GetPixel(x, y);
+				if (c.B > 200 && c.R < 80 && c.G < 80)
+					return y;
+			}
+			return -1;
 		}
 
 		[Fact]

@@ -144,6 +144,15 @@ namespace DorlaTra.Tests
 				Assert.Same(device, DeviceManager.GetDevice(device.DeviceGuid));
 				Assert.True(device.Enabled);
 
+				// The engine finds no address yet; the window shows why, with the device's display and chart
+				Label status = Dialogs.Find<Label>(form, "lblStatusMessage");
+				DateTime end = DateTime.Now.AddSeconds(10);
+				while (status.Text != "Invalid IP address" && DateTime.Now < end)
+					Application.DoEvents();
+				Assert.Equal("Invalid IP address", status.Text);
+				Assert.NotNull(Dialogs.Find<PictureBox>(form, "picDevice").Image);
+				Assert.NotNull(Dialogs.Find<PictureBox>(form, "picChart").Image);
+
 				Dialogs.WhenOpen("MessageBoxForm", delegate(Form box) { box.DialogResult = DialogResult.Yes; });
 				Dialogs.Find<Button>(form, "btnRemoveDevice").PerformClick();
 				Assert.Empty(list.Items);
