@@ -169,6 +169,7 @@ namespace DorlaTra.Tests
 		public void AlarmPopsUpOnceAndKeepsTriggersOnlyForAPendingEmail()
 		{
 			Dialogs.PointDiscoveryAtThisMachine();
+			EmailConfiguration.Current = new EmailConfiguration();		// no email job sends meanwhile
 			TrackedDevice device = NewDevice("Fryer", "127.0.0.203");
 			AlarmConfiguration popupOnly = NewTriggeredAlarm(false);
 			AlarmConfiguration popupAndEmail = NewTriggeredAlarm(true);
