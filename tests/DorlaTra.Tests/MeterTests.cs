@@ -66,6 +66,8 @@ namespace DorlaTra.Tests
 				Assert.Equal(25f, device.LoggedData.GetAllLogRecords()[0].Value);
 				Assert.True(alarm.IsTriggered);
 				Assert.Equal(alarm.AlarmGuid, device.AlarmLogs[0].AlarmGuid);
+				meter.Rate = 31.5f;
+				Meters.RunUntil(device, delegate { return device.LastDisplayedValue == "31.5"; }, 5);
 
 				// The total mode shows the grand total and the total in turn
 				meter.Write(CommandTypeEnum.SET_DISPLAY_MODE, (int)DisplayModeEnum.TOTAL);
