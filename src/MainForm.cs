@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Text;
@@ -46,7 +45,6 @@ namespace DorlaTra
 		private System.Windows.Forms.StatusStrip statusStrip;
 		private System.Windows.Forms.ToolStripStatusLabel lblStatus;
 		private System.Windows.Forms.Timer autoSaveTimer;
-		private List<Guid> scheduledDevices = new List<Guid>();
 
 		public MainForm()
 		{
@@ -184,17 +182,13 @@ namespace DorlaTra
 				return;
 			}
 
-			if (FindDeviceItem(e.Device) == null)
+			// A device is told of for the first time once; later answers only update it
+			if (e.IsInitialDiscovery)
 			{
 				ListViewItem item = new ListViewItem(e.Device.ToString());
 				item.Tag = e.Device;
 				UpdateDeviceItem(item);
 				lstDevices.Items.Add(item);
-			}
-
-			if (!scheduledDevices.Contains(e.Device.DeviceGuid))
-			{
-				scheduledDevices.Add(e.Device.DeviceGuid);
 				MonitoringEngine.Engine.ScheduleJob(e.Device);
 			}
 		}

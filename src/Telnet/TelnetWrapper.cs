@@ -40,15 +40,16 @@ namespace DorlaTra.Telnet
         /// </summary>
         public void WaitForData(byte[] buffer, int offset, int count, EventHandler<SocketAsyncEventArgs> handler)
         {
-            SocketAsyncEventArgs e = new SocketAsyncEventArgs();
-            e.SetBuffer(buffer, offset, count);
-            e.Completed += delegate(object sender, SocketAsyncEventArgs args)
+            EventHandler<SocketAsyncEventArgs> received = delegate(object sender, SocketAsyncEventArgs args)
             {
                 if (args.SocketError != SocketError.Success || args.BytesTransferred > 0)
                     handler(sender, args);
             };
-            if (!socket.ReceiveAsync(e) && (e.SocketError != SocketError.Success || e.BytesTransferred > 0))
-                handler(socket, e);
+            SocketAsyncEventArgs e = new SocketAsyncEventArgs();
+            e.SetBuffer(buffer, offset, count);
+            e.Completed += received;
+            if (!socket.ReceiveAsync(e))
+                received(socket, e);
         }
 
         /// <summary>

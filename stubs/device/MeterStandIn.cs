@@ -35,6 +35,7 @@ namespace DorlaTra.Stubs
 		private double grandTotal = 0;
 		private DateTime totalsTime = DateTime.Now;
 		private ushort[] holdingRegisters;
+		private int inputCount = 0;
 		private bool[] coils;
 
 		private Socket discoverySocket = null;
@@ -58,7 +59,9 @@ namespace DorlaTra.Stubs
 				int end = command.AddressOffset + ((command.RegisterType == RegisterTypeEnum.FLOAT) ? 2 : 1);
 				if (command.OpCode == OpCodeEnum.WRITE_COIL)
 					coilCount = Math.Max(coilCount, end);
-				else if (command.OpCode != OpCodeEnum.READ_INPUT)
+				else if (command.OpCode == OpCodeEnum.READ_INPUT)
+					inputCount = Math.Max(inputCount, end);
+				else
 					holdingCount = Math.Max(holdingCount, end);
 			}
 			holdingRegisters = new ushort[holdingCount];
@@ -154,15 +157,21 @@ namespace DorlaTra.Stubs
 			{
 				if (command.OpCode == OpCodeEnum.WRITE_COIL)
 					coils[command.AddressOffset] = (value != 0);
-				else if (command.RegisterType == RegisterTypeEnum.FLOAT)
-				{
-					uint bits = BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
-					holdingRegisters[command.AddressOffset] = (ushort)(bits >> 16);
-					holdingRegisters[command.AddressOffset + 1] = (ushort)bits;
-				}
 				else
-					holdingRegisters[command.AddressOffset] = (ushort)(short)value;
+					Store(holdingRegisters, command, value);
 			}
+		}
+
+		private static void Store(ushort[] registers, CommandType command, float value)
+		{
+			if (command.RegisterType == RegisterTypeEnum.FLOAT)
+			{
+				uint bits = BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
+				registers[command.AddressOffset] = (ushort)(bits >> 16);
+				registers[command.AddressOffset + 1] = (ushort)bits;
+			}
+			else
+				registers[command.AddressOffset] = (ushort)(short)value;
 		}
 
 		private static float ToValue(CommandType command, ushort[] registers, int offset)
@@ -187,13 +196,7 @@ namespace DorlaTra.Stubs
 		private ushort[] InputRegisters()
 		{
 			UpdateTotals();
-			int count = 0;
-			foreach (CommandType command in DorlaTraSettings.Settings.CommandTypes)
-			{
-				if (command.OpCode == OpCodeEnum.READ_INPUT)
-					count = Math.Max(count, command.AddressOffset + ((command.RegisterType == RegisterTypeEnum.FLOAT) ? 2 : 1));
-			}
-			ushort[] registers = new ushort[count];
+			ushort[] registers = new ushort[inputCount];
 			SetInput(registers, CommandTypeEnum.DISCOVER_PRODUCT_TYPE, (int)productType);
 			SetInput(registers, CommandTypeEnum.DISCOVER_SOFTWARE_VERSION, softwareVersion);
 			SetInput(registers, CommandTypeEnum.GET_VALUE, rate);
@@ -204,15 +207,7 @@ namespace DorlaTra.Stubs
 
 		private static void SetInput(ushort[] registers, CommandTypeEnum commandTypeId, float value)
 		{
-			CommandType command = DorlaTraSettings.Settings.GetCommandType(commandTypeId);
-			if (command.RegisterType == RegisterTypeEnum.FLOAT)
-			{
-				uint bits = BitConverter.ToUInt32(BitConverter.GetBytes(value), 0);
-				registers[command.AddressOffset] = (ushort)(bits >> 16);
-				registers[command.AddressOffset + 1] = (ushort)bits;
-			}
-			else
-				registers[command.AddressOffset] = (ushort)value;
+			Store(registers, DorlaTraSettings.Settings.GetCommandType(commandTypeId), value);
 		}
 
 		#endregion

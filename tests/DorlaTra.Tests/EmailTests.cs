@@ -158,7 +158,8 @@ namespace DorlaTra.Tests
 				Assert.Empty(smtp.TakeMessages());
 
 				EmailConfiguration refused = smtp.Configuration(EmailThrottleEnum.EVERY_TIME);
-				TcpListenerClosedPort(refused);
+				refused.Port = SmtpServer.FreePort();
+				refused.Verified = true;
 				EmailConfiguration.Current = refused;
 				double retry = 0;
 				new EmailMonitorJob().Process(ref retry);
@@ -169,18 +170,6 @@ namespace DorlaTra.Tests
 			{
 				DeviceManager.RemoveDevice(device);
 			}
-		}
-
-		/// <summary>
-		/// Points the configuration at a port where nothing listens.
-		/// </summary>
-		private static void TcpListenerClosedPort(EmailConfiguration configuration)
-		{
-			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			configuration.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			configuration.Verified = true;
 		}
 
 		[Fact]

@@ -19,10 +19,7 @@ namespace DorlaTra.Tests
 
 		public SmtpServer()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			Port = FreePort();
 
 			mailDir = Path.Combine(Path.GetTempPath(), "dorlatra-mail-" + Guid.NewGuid().ToString("N"));
 			server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + Port + " -c aiosmtpd.handlers.Mailbox " + mailDir) { UseShellExecute = false });
@@ -40,6 +37,18 @@ namespace DorlaTra.Tests
 					Thread.Sleep(100);
 				}
 			}
+		}
+
+		/// <summary>
+		/// A port on 127.0.0.1 where nothing listens.
+		/// </summary>
+		public static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		/// <summary>
