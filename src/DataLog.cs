@@ -313,7 +313,8 @@ namespace DorlaTra {
                     errFileName = logFileInfo.Directory.FullName + @"\datalog.err" + idx.ToString(); ;
                     errFileInfo = new FileInfo(errFileName);
                 }
-                logFileInfo.MoveTo(errFileInfo.FullName);
+                // File.Move leaves logFileInfo on the log's own name, where later saves go
+                File.Move(logFileInfo.FullName, errFileInfo.FullName);
             }
         }
     }

@@ -178,8 +178,8 @@ namespace DorlaTra
                     postRec.EventTime = nextResetTime;
                     accumulatedLogRecords.Add(postRec);
                 }
+                lastEventTime = nextResetTime;
                 nextResetTime = nextResetTime.Date.AddDays(+1).Add(accumulatedResetTime.TimeOfDay);
-                lastEventTime = curRecord.EventTime;
             }
 
             if (curRecord.Value >= accumulatedMinThresholdValue && curRecord.Value <= accumulatedMaxThresholdValue)

@@ -269,9 +269,7 @@ namespace DorlaTra
         /// </summary>
         public static void SendDiscoveryBroadcast(byte[] macAddressRaw)
         {
-            if (macAddressRaw != null)
-            {
-                byte[] packet = {
+            byte[] packet = {
 					(byte)'D', (byte)'I', (byte)'G', (byte)'I',
 					0x00, 0x01, 0x00, 0x06, // 0x01=Discovery Packer, 0x06-byte payload with MAC Address....
 					
@@ -279,22 +277,21 @@ namespace DorlaTra
 					0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF
 				};
 
-                // Update the packet with a specified MAC address.
-                for (int i = 0; i < 6 && i < macAddressRaw.Length; i++)
-                {
-                    packet[i + 8] = macAddressRaw[i];
-                }
+            // Update the packet with a specified MAC address.
+            for (int i = 0; macAddressRaw != null && i < 6 && i < macAddressRaw.Length; i++)
+            {
+                packet[i + 8] = macAddressRaw[i];
+            }
 
-                // Send the packet.
-                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(Properties.Settings.Default.DiscoveryAddress), discoveryPort);
-                try
-                {
-                    DiscoverySocket.SendTo(packet, remoteEP);
-                }
-                catch (SocketException)
-                {
-                    // Ignore... this may happen if the server is off.
-                }
+            // Send the packet.
+            IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(Properties.Settings.Default.DiscoveryAddress), discoveryPort);
+            try
+            {
+                DiscoverySocket.SendTo(packet, remoteEP);
+            }
+            catch (SocketException)
+            {
+                // Ignore... this may happen if the server is off.
             }
         }
 
@@ -405,10 +402,11 @@ namespace DorlaTra
                                 addToList = true;
                             }
 
-                            // Notify listeners...
-                            if (deviceDiscoveredHandler != null)
+                            // Notify listeners (a copy, so an unsubscribe on another thread can't empty it)...
+                            DeviceDiscoveredEventHandler discoveredHandler = deviceDiscoveredHandler;
+                            if (discoveredHandler != null)
                             {
-                                deviceDiscoveredHandler(null, new DeviceDiscoveredEventArgs(device, addToList));
+                                discoveredHandler(null, new DeviceDiscoveredEventArgs(device, addToList));
                             }
                         }
                     }
@@ -416,22 +414,28 @@ namespace DorlaTra
                 else
                 {
                     // Delegate the error handling to the delegates for errors.
-                    if (deviceErrorHandler != null)
+                    DeviceErrorEventHandler errorHandler = deviceErrorHandler;
+                    if (errorHandler != null)
                     {
-                        deviceErrorHandler(null, new DeviceErrorEventArgs(null, e.SocketError.ToString(), null));
+                        errorHandler(null, new DeviceErrorEventArgs(null, e.SocketError.ToString(), null));
                     }
                 }
-
-                // Start a new receive operation to read more data.
-                DiscoverySocket.ReceiveAsync(e);
             }
             catch (Exception ex)
             {
                 // Delegate the error handling to the delegates for errors.
-                if (deviceErrorHandler != null)
+                DeviceErrorEventHandler errorHandler = deviceErrorHandler;
+                if (errorHandler != null)
                 {
-                    deviceErrorHandler(null, new DeviceErrorEventArgs(null, ex.Message, null));
+                    errorHandler(null, new DeviceErrorEventArgs(null, ex.Message, null));
                 }
+            }
+            finally
+            {
+                // Start a new receive operation to read more data, after an error too.  A receive
+                // that completes at once raises no Completed event, so it is read here.
+                if (!DiscoverySocket.ReceiveAsync(e))
+                    OnDiscoveryResponse(sender, e);
             }
         }
         #endregion		// Device Discovery Features

@@ -30,11 +30,13 @@ namespace DorlaTra
 
 		public void StartMonitoring()
 		{
-			// Checked outside the lock, so two callers racing here can both get through and each
-			// build a thread set.
+			// Checked again inside the lock, so of two callers racing here only one builds a
+			// thread set.
 			if (workerThreads != null) return;
 			lock (this)
 			{
+				if (workerThreads != null) return;
+
 				// Manual reset so one Set wakes every worker and stays signalled for all of them.
 				shutdown = new EventWaitHandle(false, EventResetMode.ManualReset);
 
@@ -148,7 +150,8 @@ namespace DorlaTra
 							TimeSpan diff = nextScheduledTime.Subtract(now);
 							// Rounded up so a worker does not wake a fraction of a millisecond
 							// early and find nothing due; 1.2 ms waits 2 ms.
-							waitTime = Convert.ToInt32(Math.Ceiling(diff.TotalMilliseconds));
+							// WaitAny takes at most Int32.MaxValue ms (about 24.8 days).
+							waitTime = Convert.ToInt32(Math.Min(Math.Ceiling(diff.TotalMilliseconds), Int32.MaxValue));
 						}
 						else
 						{
@@ -196,6 +199,8 @@ namespace DorlaTra
 								nextJob = pendingJobs.Dequeue();
 							}
 
+							// Stop came with a job just taken: it goes back, due, for the next start.
+							if (nextJob != null) pendingJobs.Enqueue(nextJob);
 							break;
 						case 0:
 							stopMonitoring = true;

@@ -978,7 +978,8 @@ namespace DorlaTra
 					CloseModbusConnection(mbusProtocol);
 				}
 
-                cachedDisplaySettings = settings;
+                if (saved)
+                    cachedDisplaySettings = settings;
             }
 
             return saved;
@@ -1407,6 +1408,8 @@ namespace DorlaTra
 						{
 							productTypeId = ProductTypeEnum.DIGATOUCH;
 						}
+						cachedProductType = null;
+						cachedProductVersion = null;
 						break;
 					}
 					case MessageTypeEnum.MODBUS:
@@ -1962,7 +1965,6 @@ namespace DorlaTra
 			{
 				if (e.SocketError == SocketError.Success)
 				{
-					statusMessage = null;
 					this.telnetReplyData = null;
 
 					bool signal = false;
@@ -1970,7 +1972,7 @@ namespace DorlaTra
 					int recvOffset = e.Offset + e.BytesTransferred;
 					int dataStart = TelnetWrapper.FindDataStart(e.Buffer, recvOffset);
 
-					string reply = Encoding.ASCII.GetString(e.Buffer, dataStart, recvOffset);
+					string reply = Encoding.ASCII.GetString(e.Buffer, dataStart, recvOffset - dataStart);
 
 					// Responses to queries generally look like this where the P is the protocol in use (2001)...in
 					// the case of a multi-response, each one is CRLF delimited and all are included in a single packet

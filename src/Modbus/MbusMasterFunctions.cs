@@ -416,10 +416,9 @@ namespace DorlaTra.Modbus
             // Reads go into an int buffer first and are then converted into the caller's array.
             int[] refArr = new int[bitArr.Length];
             int res = mbusMaster_readCoils(mbusHdl, slaveAddr, startRef, refArr, bitArr.Length);
-            // This loop runs even when res reports failure. The bool array is then overwritten
-            // from the freshly zeroed buffer, so every element becomes false unless the native
-            // call filled it.
-            for (int i = 0; i < bitArr.Length; i++)
+            // The bool array is only overwritten when the read succeeded, so on failure it keeps
+            // its values.
+            for (int i = 0; res == BusProtocolErrors.FTALK_SUCCESS && i < bitArr.Length; i++)
             {
                 // Only the value 1 maps to true. Any other value the native side leaves in the
                 // buffer reads as false.
@@ -447,8 +446,8 @@ namespace DorlaTra.Modbus
                 i = bitArr.Length;
             int res = mbusMaster_readCoils(mbusHdl, slaveAddr, startRef, refArr, i);
             // Only the first i elements are converted, so the tail of bitArr is untouched. On
-            // failure the first i elements still become false.
-            for (int j = 0; j < i; j++)
+            // failure none are.
+            for (int j = 0; res == BusProtocolErrors.FTALK_SUCCESS && j < i; j++)
             {
                 bitArr[j] = (refArr[j] == 1);
             }
@@ -478,11 +477,11 @@ namespace DorlaTra.Modbus
         /// array elements is filled with values read from the server.</returns>
         public int readInputDiscretes(int slaveAddr, int startRef, bool[] bitArr)
         {
-            // Same buffering as readCoils. After the call, every element is set from refArr
-            // whatever the value of res.
+            // Same buffering as readCoils. After a successful call, every element is set from
+            // refArr.
             int[] refArr = new int[bitArr.Length];
             int res = mbusMaster_readInputDiscretes(mbusHdl, slaveAddr, startRef, refArr, bitArr.Length);
-            for (int i = 0; i < bitArr.Length; i++)
+            for (int i = 0; res == BusProtocolErrors.FTALK_SUCCESS && i < bitArr.Length; i++)
             {
                 bitArr[i] = (refArr[i] == 1);
             }
@@ -506,9 +505,9 @@ namespace DorlaTra.Modbus
             if (i > bitArr.Length)
                 i = bitArr.Length;
             int res = mbusMaster_readInputDiscretes(mbusHdl, slaveAddr, startRef, refArr, i);
-            // Only the first i elements are rewritten. Each becomes true only when the native
-            // value is 1.
-            for (int j = 0; j < i; j++)
+            // Only the first i elements are rewritten, and only on success. Each becomes true
+            // only when the native value is 1.
+            for (int j = 0; res == BusProtocolErrors.FTALK_SUCCESS && j < i; j++)
             {
                 bitArr[j] = (refArr[j] == 1);
             }

@@ -17,6 +17,12 @@ namespace DorlaTra.Modbus
         private static extern IntPtr mbusMaster_createRtuOverTcpProtocol();
 
         /// <summary>
+        /// Releases the TCP protocol that the base constructor created before this one replaces it.
+        /// </summary>
+        [DllImport("libmbusmaster.dll")]
+        private static extern void mbusMaster_destroyProtocol(IntPtr mbusHdl);
+
+        /// <summary>
         /// Default constructor for the protocol.
         /// </summary>
         public MbusRtuOverTcpMasterProtocol()
@@ -24,6 +30,7 @@ namespace DorlaTra.Modbus
             // Defaults to loopback on port 1100. A zero handle means the native library could not
             // create the protocol, reported as OutOfMemoryException after host and port are
             // already set.
+            mbusMaster_destroyProtocol(mbusHdl);
             mbusHdl = mbusMaster_createRtuOverTcpProtocol();
             fHostName = "127.0.0.1";
             setPort(1100);
@@ -40,6 +47,7 @@ namespace DorlaTra.Modbus
         {
             // Same as the default constructor, with the caller's host and port. The port is a
             // short, so values above 32767 cannot be passed.
+            mbusMaster_destroyProtocol(mbusHdl);
             mbusHdl = mbusMaster_createRtuOverTcpProtocol();
             fHostName = hostName;
             setPort(portNumber);

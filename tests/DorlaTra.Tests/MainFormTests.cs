@@ -16,27 +16,37 @@ namespace DorlaTra.Tests
 		[Fact]
 		public void RestoresTheDataLogIntoTheListAndSavesItOnClose()
 		{
-			AppDomain domain = AppDomain.CreateDomain("MainFormRestore", null, AppDomain.CurrentDomain.SetupInformation);
+			FreshDomain.Run(RestoreAndSaveInThisDomain);
+		}
+
+		[Fact]
+		public void ALogResetAfterAYesKeepsTheBadLogAndLaterSavesGoToTheLog()
+		{
+			FreshDomain.Run(ResetAndSaveInThisDomain);
+		}
+
+		private static void ResetAndSaveInThisDomain()
+		{
+			string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "SelmeNix/DorlaTra");
+			string path = Path.Combine(dir, "datalog.dat");
+			string errPath = Path.Combine(dir, "datalog.err");
+			Directory.CreateDirectory(dir);
+			File.Delete(errPath);
+			File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
 			try
 			{
-				domain.DoCallBack(new CrossAppDomainDelegate(RestoreAndSave));
-				Assert.Null(domain.GetData("failure"));
+				Dialogs.WhenOpen("MessageBoxForm", delegate(Form box) { box.DialogResult = DialogResult.Yes; });
+				DataLog.Initialize();
+				DataLog.Save();
+
+				Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(errPath));
+				using (FileStream fs = new FileStream(path, FileMode.Open))
+					Assert.Equal(3, (int)((object[])new BinaryFormatter().Deserialize(fs))[0]);
 			}
 			finally
 			{
-				AppDomain.Unload(domain);
-			}
-		}
-
-		private static void RestoreAndSave()
-		{
-			try
-			{
-				RestoreAndSaveInThisDomain();
-			}
-			catch (Exception e)
-			{
-				AppDomain.CurrentDomain.SetData("failure", e.ToString());
+				File.Delete(path);
+				File.Delete(errPath);
 			}
 		}
 

@@ -18,6 +18,7 @@ namespace DorlaTra.Tests
 			AutoResetEvent answered = new AutoResetEvent(false);
 			DeviceDiscoveredEventArgs last = null;
 			DeviceDiscoveredEventHandler handler = delegate(object sender, DeviceDiscoveredEventArgs e) { last = e; answered.Set(); };
+			DeviceDiscoveredEventHandler thrower = delegate { throw new InvalidOperationException("Listener failed"); };
 			DeviceManager.DeviceDiscovered += handler;
 			try
 			{
@@ -34,11 +35,21 @@ namespace DorlaTra.Tests
 				Assert.False(last.IsInitialDiscovery);
 				Assert.Same(device, last.Device);
 				Assert.Same(device, DeviceManager.GetDeviceByMACAddress("00-40-7F-00-00-09"));
+
+				// No MAC address goes to every meter; a listener that throws does not stop discovery
+				DeviceManager.DeviceDiscovered += thrower;
+				DeviceManager.SendDiscoveryBroadcast(null);
+				Assert.True(answered.WaitOne(5000));
+				DeviceManager.DeviceDiscovered -= thrower;
+				DeviceManager.SendDiscoveryBroadcast(null);
+				Assert.True(answered.WaitOne(5000));
+				Assert.Same(device, last.Device);
 				DeviceManager.RemoveDevice(device);
 			}
 			finally
 			{
 				DeviceManager.DeviceDiscovered -= handler;
+				DeviceManager.DeviceDiscovered -= thrower;
 				meter.Stop();
 			}
 		}
