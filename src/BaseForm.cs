@@ -44,9 +44,9 @@ namespace DorlaTra
 			// Compensate for title bar
 			int borderWidth = Convert.ToInt32(System.Math.Ceiling(
 				(parentForm.Width - parentForm.ClientSize.Width) / 2.0));
-			// Outer height minus client height covers the title bar plus the bottom border, so the
-			// mask is placed at the top of the client area.
-			int titleBarHeight = parentForm.Height - parentForm.ClientSize.Height;
+			// Outer height minus client height covers the title bar plus the bottom border; less
+			// the border, the mask is placed at the top of the client area.
+			int titleBarHeight = parentForm.Height - parentForm.ClientSize.Height - borderWidth;
 
 			// Owner property disables *this* form, so we need to temporarily set it to the mask, 
 			// so that it becomes disabled instead, and then to reset it only after the modal

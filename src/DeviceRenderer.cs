@@ -150,6 +150,10 @@ namespace DorlaTra {
                         }
                     }
                 }
+            } catch {
+                // A bitmap that could not be drawn is released before the error goes on
+                if (bitmap != null) bitmap.Dispose();
+                throw;
             } finally {
                 // Clean up static class object references
                 if (gfx != null) gfx.Dispose();

@@ -133,6 +133,10 @@ namespace DorlaTra
           htmlForBody.Append("<html><head></head><body>");
           foreach (TrackedDevice device in devices)
           {
+            // A device that can no longer be found is skipped, as in the reports.
+            if (device == null)
+              continue;
+
             deviceIncluded = true;
             List<AlarmConfiguration> alarms = triggeredAlarms[device.DeviceGuid];
 
@@ -170,6 +174,7 @@ namespace DorlaTra
             Bitmap image = ChartRenderer.DrawChart(672, 238, device, xMin, xRange, device.MinChartValue, device.MaxChartValue);
             MemoryStream ms = new MemoryStream();
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+            image.Dispose();
             ms.Seek(0, SeekOrigin.Begin);
             // The stream must stay open until Send has read it, so it is closed only in the
             // finally block below.
@@ -299,6 +304,7 @@ namespace DorlaTra
               Bitmap image = ChartRenderer.DrawChart(672, 238, device, reportStart, reportEnd, device.MinChartValue, device.MaxChartValue);
               MemoryStream ms = new MemoryStream();
               image.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+              image.Dispose();
               ms.Seek(0, SeekOrigin.Begin);
               Attachment data = new Attachment(ms, "ReportChart.jpg", "image/jpeg");
 

@@ -36,9 +36,15 @@ namespace DorlaTra
 				// device must be sent in the same email, so the data
 				// structure needs to be keyed on recipient and device
 				Dictionary<string, Dictionary<Guid, List<AlarmConfiguration>>> alarmsToProcess = new Dictionary<string, Dictionary<Guid, List<AlarmConfiguration>>>();
+				// How many triggers each alarm had when gathered; one that triggers again while
+				// the emails go out stays pending.
+				Dictionary<AlarmConfiguration, int> triggerCounts = new Dictionary<AlarmConfiguration, int>();
 				foreach(Guid deviceGuid in DeviceManager.GetDeviceList())
 				{
 					TrackedDevice device = DeviceManager.GetDevice(deviceGuid);
+					// A device removed since the list was taken has nothing to send.
+					if (device == null)
+						continue;
 					List<AlarmConfiguration> alarms = device.Alarms;
 					foreach(AlarmConfiguration alarm in alarms)
 					{
@@ -48,6 +54,7 @@ namespace DorlaTra
 						{
 							if (alarm.EmailNeedsSent)
 							{
+								triggerCounts[alarm] = alarm.TriggerTimesList.Count;
 								foreach(string t in alarm.RecipientList)
 								{
 									// Lower case the recipient to allow for a case insensitive
@@ -92,15 +99,20 @@ namespace DorlaTra
 				
 				// Process each recipient
 				bool anyEmailSent = false;
+				List<AlarmConfiguration> unsentAlarms = new List<AlarmConfiguration>();
 				foreach (string recipient in alarmsToProcess.Keys)
 				{
-					// |= makes every recipient get a send attempt even after an earlier one
-					// succeeds.
-					anyEmailSent |= c.SendEmailToRecepient(recipient, alarmsToProcess[recipient]);
+					// Every recipient gets a send attempt even after an earlier one succeeds; the
+					// alarms of a failed send stay pending.
+					if (c.SendEmailToRecepient(recipient, alarmsToProcess[recipient]))
+						anyEmailSent = true;
+					else
+						foreach (List<AlarmConfiguration> deviceAlarms in alarmsToProcess[recipient].Values)
+							unsentAlarms.AddRange(deviceAlarms);
 				}
 				
-				// If any send succeeds, every gathered alarm is marked sent, including ones for
-				// recipients whose send failed.
+				// If any send succeeds, the gathered alarms are marked sent, but for those of a
+				// failed send and those that triggered again meanwhile.
 				if (anyEmailSent)
 				{
 					// Update the various alarms
@@ -113,7 +125,8 @@ namespace DorlaTra
 							{
 								lock(alarm)
 								{
-									alarm.EmailNeedsSent = false;
+									if (!unsentAlarms.Contains(alarm) && alarm.TriggerTimesList.Count == triggerCounts[alarm])
+										alarm.EmailNeedsSent = false;
 									// Trigger history is kept until both the email and the popup
 									// have been handled.
 									if (!alarm.EmailNeedsSent && !alarm.PopupNeedsDisplayed)
@@ -127,9 +140,8 @@ namespace DorlaTra
 						}
 					}
 				}
-				// The throttle clock restarts whenever alarms were pending, even if every send
-				// failed.
-				if (alarmsToProcess.Keys.Count > 0) c.LastSendSuccess = DateTime.Now;
+				// The throttle clock restarts once a send succeeds.
+				if (anyEmailSent) c.LastSendSuccess = DateTime.Now;
 			}
 			
 			if (c.Verified && timeToSendEmail)
@@ -141,33 +153,40 @@ namespace DorlaTra
 						if (report.ReportNeedsSent)
 						{
 							bool anyEmailSent = false;
+							List<DateTime> sentTriggerTimes = new List<DateTime>();
 							while (report.TriggerTimesList.Count > 10) report.TriggerTimesList.RemoveAt(0);
 							foreach (DateTime triggerTime in report.TriggerTimesList)
 							{
+								bool allEmailsSent = true;
 								foreach(string recipient in report.RecipientList)
 								{
+									bool emailSent = false;
 									switch(report.ReportType)
 									{
 										case ReportTypeEnum.SMART_OIL_ACTIVITY:
-											anyEmailSent |= c.SendSmartOilActivityReportToRecepient(recipient, report, triggerTime);
+											emailSent = c.SendSmartOilActivityReportToRecepient(recipient, report, triggerTime);
 											break;
 										case ReportTypeEnum.SUMMARY:
 										default:
-											anyEmailSent |= c.SendReportToRecepient(recipient, report, triggerTime);
+											emailSent = c.SendReportToRecepient(recipient, report, triggerTime);
 											break;
 									}
+									anyEmailSent |= emailSent;
+									allEmailsSent &= emailSent;
 								}
+								if (allEmailsSent) sentTriggerTimes.Add(triggerTime);
 							}
 							
-							// Trigger times are cleared only after at least one send succeeds, so
-							// failed reports are tried again next pass.
+							// Only the trigger times sent to every recipient are cleared, so failed
+							// reports are tried again next pass; the throttle restarts once a send
+							// succeeds.
 							if(anyEmailSent)
 							{
-								report.TriggerTimesList.Clear();
+								foreach (DateTime triggerTime in sentTriggerTimes)
+									report.TriggerTimesList.Remove(triggerTime);
 								report.LastSentDate = DateTime.Now;
+								c.LastSendSuccess = DateTime.Now;
 							}
-							
-							c.LastSendSuccess = DateTime.Now;
 						}
 					}
 					ReportManager.NotifyReportUpdated(report.ReportGuid);

@@ -196,7 +196,9 @@ namespace DorlaTra
             else
             {
                 // ComPort 0 marks network mode. LoadFormData treats any value outside 1 to 12 the
-                // same way.
+                // same way. Leaving a COM port changes the connection, so it is rediscovered.
+                if (device.ComPort != 0)
+                    rediscover = true;
                 device.ComPort = 0;
 
                 if (this.radManual.Checked)

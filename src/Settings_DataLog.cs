@@ -332,18 +332,19 @@ namespace DorlaTra
                 // Relies on the AlarmTypeList items being in the same order as the AlarmTypeEnum
                 // values.
                 curAlarm.AlarmType = (AlarmTypeEnum)AlarmTypeList.SelectedIndex;
-                // Blank text keeps the previous threshold.
-                if (!string.IsNullOrEmpty(AlarmValueText.Text.Trim()))
-                    curAlarm.ThresholdValue = Convert.ToSingle(AlarmValueText.Text.Trim());
+                // Blank text, or text that is no number, keeps the previous threshold.
+                float thresholdValue;
+                if (float.TryParse(AlarmValueText.Text.Trim(), out thresholdValue))
+                    curAlarm.ThresholdValue = thresholdValue;
                 curAlarm.ThresholdMinutes = AlarmConfiguration.ThresholdIntervalMinutes[lstTimeFrame.SelectedIndex];
                 curAlarm.NotificationIntervalSeconds = LoggingIntervalSeconds[lstAlarmNotificationInterval.SelectedIndex];
                 curAlarm.EnableTimeFilter = FilterCheck.Checked;
                 // Stored as today's date plus the chosen time. Blank text keeps the previous
                 // value.
                 if (!string.IsNullOrEmpty(FilterStart.Text))
-                    curAlarm.AllowAlarmsAfter = DateTime.Parse(DateTime.Today.ToShortDateString() + " " + FilterStart.Text, CultureInfo.CurrentUICulture);
+                    curAlarm.AllowAlarmsAfter = DateTime.Parse(DateTime.Today.ToShortDateString() + " " + FilterStart.Text, CultureInfo.CurrentCulture);
                 if (!string.IsNullOrEmpty(FilterEnd.Text))
-                    curAlarm.AllowAlarmsBefore = DateTime.Parse(DateTime.Today.ToShortDateString() + " " + FilterEnd.Text, CultureInfo.CurrentUICulture);
+                    curAlarm.AllowAlarmsBefore = DateTime.Parse(DateTime.Today.ToShortDateString() + " " + FilterEnd.Text, CultureInfo.CurrentCulture);
                 curAlarm.EnablePopup = PopupCheck.Checked;
                 curAlarm.EnableEmail = EmailCheck.Checked;
                 curAlarm.EmailSubject = emailSubjectBox.Text;
@@ -512,7 +513,7 @@ namespace DorlaTra
                 alarmTabs.SelectedIndex = AlarmsColl.Count - 1;
                 AlarmTypeList.SelectedIndex = 0;
                 AlarmValueText.Text = "";
-                lstAlarmNotificationInterval.SelectedValue = "10 Minutes";
+                lstAlarmNotificationInterval.SelectedItem = "10 Minutes";
                 FilterCheck.Checked = false;
                 FilterStart.SelectedIndex = -1;
                 FilterEnd.SelectedIndex = -1;

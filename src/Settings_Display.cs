@@ -63,7 +63,7 @@ namespace DorlaTra
 			settings.GrandTotalEnabled = this.GrandTotalEnabled.Checked;
 
 			if (!device.SaveDisplaySettings(settings))
-				MessageBox.Show("Unable to save settings.");
+				throw new ApplicationException("Unable to save settings.");
 		}
 
 		protected override void Dispose(bool disposing)

@@ -416,11 +416,10 @@ namespace DorlaTra
                 settings.LinearizationPoints.Add(point);
             }
 
-            // A failed save is reported to the user and not thrown, so the caller continues as if
-            // it had run.
+            // A failed save is thrown, so the caller reports it and keeps the dialog open.
             if (!device.SaveInputSettings(settings))
             {
-                MessageBox.Show("Unable to save settings.");
+                throw new ApplicationException("Unable to save settings.");
             }
         }
 
@@ -592,6 +591,8 @@ namespace DorlaTra
         {
             // The editing control is a TextBox for the text box columns of this grid.
             TextBox tb = e.Control as TextBox;
+            // The grid reuses its text box, so the filter is attached only once.
+            tb.KeyPress -= new KeyPressEventHandler(cell_KeyPress);
             tb.KeyPress += new KeyPressEventHandler(cell_KeyPress);
         }
 

@@ -87,12 +87,10 @@ namespace DorlaTra
 			settings.Output4mAAtRate = (float)this.Output4mAAtRate.Value;
 			settings.Output20mAAtRate = (float)this.Output20mAAtRate.Value;
 
-			// A false return only shows a message and does not throw, so Save still closes the
-			// dialog afterwards.
+			// A false return is thrown, so Save reports it and keeps the dialog open.
 			if (!device.SaveOutputSettings(settings))
 			{
-				MessageBox.Show("Unable to save settings.");
-				return;
+				throw new ApplicationException("Unable to save settings.");
 			}
 		}
 

@@ -200,9 +200,10 @@ namespace DorlaTra
             DisplayDevices(null);
             lstDevices.ClearSelected();
             // The item order in lstReportType must match the ReportTypeEnum values. Index 1 exists
-            // only when EnableSmartOilReport added the second item in the constructor, and an
-            // index past the last item is out of range.
-            lstReportType.SelectedIndex = (int)report.ReportType;
+            // only when EnableSmartOilReport added the second item in the constructor; without it
+            // the report shows as a summary report.
+            if ((int)report.ReportType < lstReportType.Items.Count)
+                lstReportType.SelectedIndex = (int)report.ReportType;
             extendedTitle.Text = report.ExtendedTitle;
             customerName.Text = report.CustomerName;
             reportingTo.Text = report.ReportingTo;
@@ -272,7 +273,7 @@ namespace DorlaTra
                 // the time of day is taken from the user.
                 if (!string.IsNullOrEmpty(lstSendTime.Text))
                     report.ReportTime = DateTime.Parse(DateTime.Today.ToShortDateString() + " "
-                                                        + lstSendTime.Text, System.Globalization.CultureInfo.CurrentUICulture);
+                                                        + lstSendTime.Text, System.Globalization.CultureInfo.CurrentCulture);
                 report.EnableSunday = chkSun.Checked;
                 report.EnableMonday = chkMon.Checked;
                 report.EnableTuesday = chkTue.Checked;
@@ -280,9 +281,11 @@ namespace DorlaTra
                 report.EnableThursday = chkThu.Checked;
                 report.EnableFriday = chkFri.Checked;
                 report.EnableSaturday = chkSat.Checked;
-                // The report receives this form's own list object. Device edits made after Apply
-                // change the report's list directly, without another save.
-                report.DeviceInfoList = deviceInfoList;
+                // The report receives copies, as the form loaded them, so edits after Apply change
+                // the report only on another save.
+                report.DeviceInfoList = new List<ReportDeviceInfo>();
+                foreach (ReportDeviceInfo di in deviceInfoList)
+                    report.DeviceInfoList.Add(di.Clone());
                 // This reads the hour count through the list index, which works only while the
                 // combo holds ReportDataNames in array order. Index 11 saves 24.
                 report.PastHoursIncluded = ReportDataHours[lstPastHoursIncluded.SelectedIndex];

@@ -30,6 +30,20 @@ namespace DorlaTra.Tests
 			Assert.Equal(7, device.ModBusAddress);
 			Assert.Equal(0, device.ComPort);
 			Assert.Equal(DeviceStateEnum.NEGOTIATING, device.State);
+
+			// A meter on a COM port, with discovery already on, goes back to automatic discovery
+			TrackedDevice onComPort = Meters.NewDevice(null);
+			onComPort.MACAddressRaw = new byte[] { 0, 0x40, 0x7F, 0, 0, 0x50 };
+			onComPort.ComPort = 3;
+			onComPort.DiscoveryEnabled = true;
+			dialog = new Settings_Connections();
+			Dialogs.ShowWithMask(dialog, onComPort, delegate
+			{
+				Dialogs.Find<RadioButton>(dialog, "radAuto").Checked = true;
+				dialog.btnSave_Click(null, null);
+			});
+			Assert.Equal(0, onComPort.ComPort);
+			Assert.Equal(DeviceStateEnum.NEGOTIATING, onComPort.State);
 		}
 
 		[Fact]
@@ -39,21 +53,31 @@ namespace DorlaTra.Tests
 			AlarmConfiguration old = new AlarmConfiguration();
 			old.AlarmGuid = Guid.NewGuid();
 			device.Alarms.Add(old);
-			Settings_DataLog dialog = new Settings_DataLog();
-			Dialogs.ShowWithMask(dialog, device, delegate
+			// Regional format and display language differ
+			Dialogs.InCultures("en-US", "en-GB", delegate
 			{
-				TabControl tabs = Dialogs.Find<TabControl>(dialog, "alarmTabs");
-				Assert.Equal(2, tabs.TabCount);
-				tabs.SelectedIndex = 1;		// "New Alarm"
-				Assert.Equal(3, tabs.TabCount);
-				Dialogs.Find<ComboBox>(dialog, "AlarmTypeList").SelectedIndex = (int)AlarmTypeEnum.RATE_IS_BELOW;
-				Dialogs.Find<TextBox>(dialog, "AlarmValueText").Text = "55";
-				Dialogs.Find<CheckBox>(dialog, "PopupCheck").Checked = true;
-				Dialogs.Find<ComboBox>(dialog, "lstLoggingInterval").SelectedIndex = 3;	// 1 Minute
+				Settings_DataLog dialog = new Settings_DataLog();
+				Dialogs.ShowWithMask(dialog, device, delegate
+				{
+					TabControl tabs = Dialogs.Find<TabControl>(dialog, "alarmTabs");
+					Assert.Equal(2, tabs.TabCount);
+					tabs.SelectedIndex = 1;		// "New Alarm"
+					Assert.Equal(3, tabs.TabCount);
+					Dialogs.Find<ComboBox>(dialog, "AlarmTypeList").SelectedIndex = (int)AlarmTypeEnum.RATE_IS_BELOW;
+					Dialogs.Find<TextBox>(dialog, "AlarmValueText").Text = "55";
+					Dialogs.Find<CheckBox>(dialog, "PopupCheck").Checked = true;
+					Dialogs.Find<CheckBox>(dialog, "FilterCheck").Checked = true;
+					Dialogs.Find<ComboBox>(dialog, "FilterStart").SelectedIndex = 8;
+					Dialogs.Find<ComboBox>(dialog, "lstLoggingInterval").SelectedIndex = 3;	// 1 Minute
 
-				tabs.SelectedIndex = 0;
-				Dialogs.ClickLink(Dialogs.Find<LinkLabel>(dialog, "removeAlarmLinkBtn"));
-				dialog.btnSave_Click(null, null);
+					tabs.SelectedIndex = 0;
+					Dialogs.Find<TextBox>(dialog, "AlarmValueText").Text = "5..5";	// no number: the threshold stays
+					tabs.SelectedIndex = 1;
+					tabs.SelectedIndex = 0;
+					Assert.Equal("0", Dialogs.Find<TextBox>(dialog, "AlarmValueText").Text);
+					Dialogs.ClickLink(Dialogs.Find<LinkLabel>(dialog, "removeAlarmLinkBtn"));
+					dialog.btnSave_Click(null, null);
+				});
 			});
 
 			Assert.Equal(60.0, device.LogIntervalSeconds);
@@ -63,6 +87,7 @@ namespace DorlaTra.Tests
 			Assert.Equal(AlarmTypeEnum.RATE_IS_BELOW, added.AlarmType);
 			Assert.Equal(55f, added.ThresholdValue);
 			Assert.True(added.EnablePopup);
+			Assert.Equal(DateTime.Today, added.AllowAlarmsAfter.Date);		// the day of saving
 		}
 
 		[Fact]
@@ -153,12 +178,13 @@ namespace DorlaTra.Tests
 			DeviceManager.LoadKnownDevice(device);
 			ReportConfiguration report = new ReportConfiguration();
 			Settings_Report dialog = new Settings_Report();
+			Timer refused = Dialogs.WhenRefused(dialog);
 			try
 			{
-				using (Form parent = new Form())
+				// Regional format and display language differ
+				Dialogs.InCultures("en-US", "en-GB", delegate
 				{
-					parent.Show();
-					dialog.Shown += delegate
+					Dialogs.ShowWithMask(dialog, report, delegate
 					{
 						Dialogs.Find<TextBox>(dialog, "emailSubjectBox").Text = "Weekly flow";
 						Dialogs.Find<TextBox>(dialog, "emailRecipientsBox").Text = "a@example.com; b@example.com";
@@ -171,18 +197,41 @@ namespace DorlaTra.Tests
 						Dialogs.Find<Button>(dialog, "btnAddDevice").PerformClick();
 						Dialogs.Raise(Dialogs.Find<CheckBox>(dialog, "chkMax"), "OnClick", EventArgs.Empty);
 						dialog.validated_btnSave_Click(null, null);
-					};
-					dialog.ShowWithMask(parent, report);
-				}
+					});
+				});
 
 				Assert.Same(report, ReportManager.GetReport(report.ReportGuid));
 				Assert.Equal("Weekly flow", report.EmailSubject);
 				Assert.Equal(new string[] { "a@example.com", "b@example.com" }, report.RecipientList.ToArray());
+				Assert.Equal(DateTime.Today, report.ReportTime.Date);		// the day of saving
 				Assert.Equal(device.DeviceGuid, report.DeviceInfoList[0].DeviceGuid);
 				Assert.True(report.DeviceInfoList[0].IncludeMaxValue);
+
+				// With smart oil reports off, a smart oil report opens as a summary report
+				report.ReportType = ReportTypeEnum.SMART_OIL_ACTIVITY;
+				object smartOil = Dialogs.Settings["EnableSmartOilReport"];
+				Dialogs.Settings["EnableSmartOilReport"] = false;
+				try
+				{
+					dialog = new Settings_Report();
+					refused.Dispose();
+					refused = Dialogs.WhenRefused(dialog);
+					int shownType = -1;
+					Dialogs.ShowWithMask(dialog, report, delegate
+					{
+						shownType = Dialogs.Find<ComboBox>(dialog, "lstReportType").SelectedIndex;
+						dialog.btnCancel_Click(null, null);
+					});
+					Assert.Equal((int)ReportTypeEnum.SUMMARY, shownType);
+				}
+				finally
+				{
+					Dialogs.Settings["EnableSmartOilReport"] = smartOil;
+				}
 			}
 			finally
 			{
+				refused.Dispose();
 				ReportManager.RemoveReport(report.ReportGuid);
 				DeviceManager.RemoveDevice(device);
 			}

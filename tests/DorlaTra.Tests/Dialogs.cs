@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -31,9 +32,10 @@ namespace DorlaTra.Tests
 		}
 
 		/// <summary>
-		/// Runs the action once a form of the named type (MessageBoxForm for a message box) is open.
+		/// Runs the action once a form of the named type (MessageBoxForm for a message box) is open;
+		/// disposing the returned timer stops waiting.
 		/// </summary>
-		public static void WhenOpen(string typeName, Action<Form> action)
+		public static Timer WhenOpen(string typeName, Action<Form> action)
 		{
 			Timer timer = new Timer();
 			timer.Interval = 100;
@@ -51,6 +53,7 @@ namespace DorlaTra.Tests
 				}
 			};
 			timer.Start();
+			return timer;
 		}
 
 		/// <summary>
@@ -67,13 +70,65 @@ namespace DorlaTra.Tests
 			}
 		}
 
+		public static void ShowWithMask(BaseForm dialog, ReportConfiguration report, Action action)
+		{
+			using (Form parent = new Form())
+			{
+				parent.Show();
+				dialog.Shown += delegate { action(); };
+				dialog.ShowWithMask(parent, report);
+			}
+		}
+
+		/// <summary>
+		/// Answers the message boxes that a failed load or save shows, closing the dialog too, so
+		/// that such a failure ends the test instead of waiting; disposing the timer stops it.
+		/// </summary>
+		public static Timer WhenRefused(Form dialog)
+		{
+			return WhenOpen("MessageBoxForm", delegate(Form box)
+			{
+				box.DialogResult = DialogResult.OK;
+				dialog.DialogResult = DialogResult.Cancel;
+			});
+		}
+
+		/// <summary>
+		/// Runs the action with the regional format of one culture and the display language of
+		/// another, as on a machine set up that way.
+		/// </summary>
+		public static void InCultures(string culture, string uiCulture, Action action)
+		{
+			System.Threading.Thread thread = System.Threading.Thread.CurrentThread;
+			CultureInfo previous = thread.CurrentCulture;
+			CultureInfo previousUI = thread.CurrentUICulture;
+			thread.CurrentCulture = new CultureInfo(culture);
+			thread.CurrentUICulture = new CultureInfo(uiCulture);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				thread.CurrentCulture = previous;
+				thread.CurrentUICulture = previousUI;
+			}
+		}
+
 		/// <summary>
 		/// Discovery goes to this machine (127.0.0.9), never to the multicast address.
 		/// </summary>
 		public static void PointDiscoveryAtThisMachine()
 		{
-			ApplicationSettingsBase settings = (ApplicationSettingsBase)typeof(DeviceManager).Assembly.GetType("DorlaTra.Properties.Settings").GetProperty("Default").GetValue(null, null);
-			settings["DiscoveryAddress"] = "127.0.0.9";
+			Settings["DiscoveryAddress"] = "127.0.0.9";
+		}
+
+		/// <summary>
+		/// The program's settings, which tests change in memory only.
+		/// </summary>
+		public static ApplicationSettingsBase Settings
+		{
+			get { return (ApplicationSettingsBase)typeof(DeviceManager).Assembly.GetType("DorlaTra.Properties.Settings").GetProperty("Default").GetValue(null, null); }
 		}
 	}
 }

@@ -144,12 +144,15 @@ namespace DorlaTra.Tests
 		}
 
 		[Fact]
-		public void BadRecipientGetsNothingAndARefusingServerLeavesTheAlarmPending()
+		public void FailedSendsLeaveTheirAlarmsAndReportsPending()
 		{
 			EmailConfiguration.Current = smtp.Configuration(EmailThrottleEnum.EVERY_TIME);
 			TrackedDevice device = LoggedDevice("Pump", DateTime.Now.AddMinutes(-2), 10, 12);
 			AlarmConfiguration alarm = TriggeredAlarm("Pump alarm", "ops@example.com");
+			AlarmConfiguration misaddressed = TriggeredAlarm("Pump alarm", "not an address");
 			device.Alarms.Add(alarm);
+			device.Alarms.Add(misaddressed);
+			ReportConfiguration report = DueReport(ReportTypeEnum.SUMMARY, "a@example.com", "not an address");
 			try
 			{
 				Dictionary<Guid, List<AlarmConfiguration>> alarms = new Dictionary<Guid, List<AlarmConfiguration>>();
@@ -157,17 +160,36 @@ namespace DorlaTra.Tests
 				Assert.False(EmailConfiguration.Current.SendEmailToRecepient("not an address", alarms));
 				Assert.Empty(smtp.TakeMessages());
 
+				// A device removed meanwhile has nothing to send
+				Dictionary<Guid, List<AlarmConfiguration>> removed = new Dictionary<Guid, List<AlarmConfiguration>>();
+				removed.Add(Guid.NewGuid(), device.Alarms);
+				Assert.True(EmailConfiguration.Current.SendEmailToRecepient("ops@example.com", removed));
+				Assert.Empty(smtp.TakeMessages());
+
+				// One recipient's send succeeds, the other's fails: only the failed ones stay pending
+				double retry = 0;
+				new EmailMonitorJob().Process(ref retry);
+				Assert.Single(smtp.TakeMessages());
+				Assert.False(alarm.EmailNeedsSent);
+				Assert.True(misaddressed.EmailNeedsSent);
+				Assert.Single(misaddressed.TriggerValuesList);
+				Assert.Single(report.TriggerTimesList);
+
 				EmailConfiguration refused = smtp.Configuration(EmailThrottleEnum.EVERY_TIME);
 				refused.Port = SmtpServer.FreePort();
 				refused.Verified = true;
 				EmailConfiguration.Current = refused;
-				double retry = 0;
+				device.Alarms.Remove(misaddressed);
+				alarm.EmailNeedsSent = true;
+				alarm.TriggerValuesList.Add(50f);
+				alarm.TriggerTimesList.Add(DateTime.Now);
 				new EmailMonitorJob().Process(ref retry);
 				Assert.True(alarm.EmailNeedsSent);
 				Assert.Single(alarm.TriggerValuesList);
 			}
 			finally
 			{
+				ReportManager.RemoveReport(report.ReportGuid);
 				DeviceManager.RemoveDevice(device);
 			}
 		}
