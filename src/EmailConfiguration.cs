@@ -105,13 +105,14 @@ namespace DorlaTra
     {
       StringBuilder htmlForBody = new StringBuilder();
       List<MemoryStream> streamsToBeClosed = new List<MemoryStream>();
+      MailMessage mail = null;
       bool deviceIncluded = false;
       
       try
       {
         if (!string.IsNullOrEmpty(recepientEmailAddress))
         {
-          MailMessage mail = new MailMessage();
+          mail = new MailMessage();
           try { mail.To.Add(recepientEmailAddress);}
           catch(Exception e) {return false;}
           
@@ -219,15 +220,17 @@ namespace DorlaTra
           {
             try
             {
-                SmtpClient client = new SmtpClient();
-                client.DeliveryMethod = SmtpDeliveryMethod.Network;
-                // The timeout is in milliseconds: 15000 is 15 seconds.
-                client.Timeout = 15000;
-                client.Host = Host;
-                client.Port = Port;
-                client.EnableSsl = this.UseSSL;
-                client.Credentials = new NetworkCredential(this.UserName, this.Password);
-                client.Send(mail);
+                using (SmtpClient client = new SmtpClient())
+                {
+                    client.DeliveryMethod = SmtpDeliveryMethod.Network;
+                    // The timeout is in milliseconds: 15000 is 15 seconds.
+                    client.Timeout = 15000;
+                    client.Host = Host;
+                    client.Port = Port;
+                    client.EnableSsl = this.UseSSL;
+                    client.Credentials = new NetworkCredential(this.UserName, this.Password);
+                    client.Send(mail);
+                }
             }
             catch (Exception e)
             {
@@ -242,6 +245,9 @@ namespace DorlaTra
         // block.
         foreach (MemoryStream ms in streamsToBeClosed)
           ms.Close();
+        // Disposing the message also disposes its attachments and the logo stream.
+        if (mail != null)
+          mail.Dispose();
       }
 
       return true;
@@ -255,13 +261,14 @@ namespace DorlaTra
     {
       StringBuilder htmlForBody = new StringBuilder();
       List<MemoryStream> streamsToBeClosed = new List<MemoryStream>();
+      MailMessage mail = null;
       bool deviceIncluded = false;
 
       try
       {
         if (!string.IsNullOrEmpty(recepientEmailAddress))
         {
-          MailMessage mail = new MailMessage();
+          mail = new MailMessage();
           try { mail.To.Add(recepientEmailAddress); }
           catch (Exception e) { return false; }
 
@@ -346,14 +353,16 @@ namespace DorlaTra
           {
             try
             {
-                SmtpClient client = new SmtpClient();
-                client.DeliveryMethod = SmtpDeliveryMethod.Network;
-                client.Timeout = 15000;
-                client.Host = Host;
-                client.Port = Port;
-                client.EnableSsl = this.UseSSL;
-                client.Credentials = new NetworkCredential(this.UserName, this.Password);
-                client.Send(mail);
+                using (SmtpClient client = new SmtpClient())
+                {
+                    client.DeliveryMethod = SmtpDeliveryMethod.Network;
+                    client.Timeout = 15000;
+                    client.Host = Host;
+                    client.Port = Port;
+                    client.EnableSsl = this.UseSSL;
+                    client.Credentials = new NetworkCredential(this.UserName, this.Password);
+                    client.Send(mail);
+                }
             }
             catch (Exception e)
             {
@@ -366,6 +375,9 @@ namespace DorlaTra
       {
         foreach (MemoryStream ms in streamsToBeClosed)
           ms.Close();
+        // Disposing the message also disposes its attachments and the logo stream.
+        if (mail != null)
+          mail.Dispose();
       }
 
       return true;
@@ -513,13 +525,14 @@ namespace DorlaTra
     {
       StringBuilder htmlForBody = new StringBuilder();
       List<MemoryStream> streamsToBeClosed = new List<MemoryStream>();
+      MailMessage mail = null;
       bool regularEmailSent = false;
 
       try
       {
         if (!string.IsNullOrEmpty(recepientEmailAddress))
         {
-          MailMessage mail = new MailMessage();
+          mail = new MailMessage();
           try { mail.To.Add(recepientEmailAddress); }
           catch (Exception e) { return false; }
 
@@ -622,14 +635,16 @@ namespace DorlaTra
           {
             try
             {
-                SmtpClient client = new SmtpClient();
-                client.DeliveryMethod = SmtpDeliveryMethod.Network;
-                client.Timeout = 15000;
-                client.Host = Host;
-                client.Port = Port;
-                client.EnableSsl = this.UseSSL;
-                client.Credentials = new NetworkCredential(this.UserName, this.Password);
-                client.Send(mail);
+                using (SmtpClient client = new SmtpClient())
+                {
+                    client.DeliveryMethod = SmtpDeliveryMethod.Network;
+                    client.Timeout = 15000;
+                    client.Host = Host;
+                    client.Port = Port;
+                    client.EnableSsl = this.UseSSL;
+                    client.Credentials = new NetworkCredential(this.UserName, this.Password);
+                    client.Send(mail);
+                }
             }
             catch (Exception e)
             {
@@ -642,6 +657,9 @@ namespace DorlaTra
       {
         foreach (MemoryStream ms in streamsToBeClosed)
           ms.Close();
+        // Disposing the message also disposes its attachments and the logo stream.
+        if (mail != null)
+          mail.Dispose();
       }
       return true;
     }

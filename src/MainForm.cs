@@ -339,7 +339,8 @@ namespace DorlaTra
 
 		private void btnEmailSettings_Click(object sender, EventArgs e)
 		{
-			new Settings_EmailConfiguration().ShowDialog(this);
+			using (Settings_EmailConfiguration emailForm = new Settings_EmailConfiguration())
+				emailForm.ShowDialog(this);
 		}
 
 		private void btnAddReport_Click(object sender, EventArgs e)

@@ -300,6 +300,7 @@ namespace DorlaTra
             Settings_EmailConfiguration emailForm = new Settings_EmailConfiguration();
             emailForm.dataLogForm = this;
             emailForm.ShowDialog(this);
+            emailForm.Dispose();
         }
 
         private void editConfigurationLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -307,6 +308,7 @@ namespace DorlaTra
             Settings_EmailConfiguration emailForm = new Settings_EmailConfiguration();
             emailForm.dataLogForm = this;
             emailForm.ShowDialog(this);
+            emailForm.Dispose();
         }
 
         private void alarmTabs_SelectedIndexChanged(object sender, EventArgs e)

@@ -331,6 +331,7 @@ namespace DorlaTra
             Settings_EmailConfiguration d = new Settings_EmailConfiguration();
             d.reportForm = this;
             d.ShowDialog(this);
+            d.Dispose();
         }
 
         private void configureEmailNotifications_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -338,6 +339,7 @@ namespace DorlaTra
             Settings_EmailConfiguration d = new Settings_EmailConfiguration();
             d.reportForm = this;
             d.ShowDialog(this);
+            d.Dispose();
         }
 
         /// <summary>
