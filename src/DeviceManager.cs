@@ -310,7 +310,7 @@ namespace DorlaTra
                     // Parse the data gram into a packet structure.
                     byte[] buffer = e.Buffer;
                     int bytesRead = e.BytesTransferred;
-                    if (buffer != null && bytesRead >= 8 && buffer[5] == (byte)0x02)
+                    if (buffer != null && bytesRead >= 8 && buffer[5] == 0x02)
                     {
                         int length = (buffer[6] << 8) + buffer[7];
                         if (bytesRead == length + 8)
@@ -318,10 +318,10 @@ namespace DorlaTra
                             byte[] macAddressRaw = null;
                             String macAddress = null;
                             IPAddress deviceIp = null;
-                            IPAddress serverIp = null;
-                            IPAddress maskIp = null;
+                            IPAddress netMask = null;
+                            IPAddress defaultGateway = null;
                             String deviceName = null;
-                            String serverName = null;
+                            String firmwareVersion = null;
                             bool dhcp = true;
                             for (int i = 8; i + 1 < bytesRead; i += 2 + buffer[i + 1])
                             {
@@ -331,42 +331,42 @@ namespace DorlaTra
                                 {
                                     switch (type)
                                     {
-                                        case 0x01: // MAC Address
-                                            if (tlen >= 6)
+                                        case Constants.FIELD_MAC_ADDRESS:
+                                            if (tlen >= Constants.FIELDLEN_MAC_ADDRESS)
                                             {
                                                 macAddressRaw = new byte[6] { buffer[i + 2], buffer[i + 3], buffer[i + 4], buffer[i + 5], buffer[i + 6], buffer[i + 7] };
                                                 macAddress = TrackedDevice.FormatMACAddress(macAddressRaw);
                                             }
                                             break;
 
-                                        case 0x02: // Device IP Address
-                                            if (tlen >= 4)
+                                        case Constants.FIELD_IP_ADDRESS:
+                                            if (tlen >= Constants.FIELDLEN_IP_ADDRESS)
                                                 deviceIp = new IPAddress(new byte[4] { buffer[i + 2], buffer[i + 3], buffer[i + 4], buffer[i + 5] });
                                             break;
 
-                                        case 0x03: // Server IP Address
-                                            if (tlen >= 4)
-                                                serverIp = new IPAddress(new byte[4] { buffer[i + 2], buffer[i + 3], buffer[i + 4], buffer[i + 5] });
+                                        case Constants.FIELD_NETMASK:
+                                            if (tlen >= Constants.FIELDLEN_NETMASK)
+                                                netMask = new IPAddress(new byte[4] { buffer[i + 2], buffer[i + 3], buffer[i + 4], buffer[i + 5] });
                                             break;
 
-                                        case 0x08: // Server Name
-                                            serverName = Encoding.ASCII.GetString(buffer, i + 2, tlen);
+                                        case Constants.FIELD_FIRMWARE_VERSION:
+                                            firmwareVersion = Encoding.ASCII.GetString(buffer, i + 2, tlen);
                                             break;
 
-                                        case 0x0B: // Mask
-                                            if (tlen >= 4)
-                                                maskIp = new IPAddress(new byte[4] { buffer[i + 2], buffer[i + 3], buffer[i + 4], buffer[i + 5] });
+                                        case Constants.FIELD_DEFAULT_GATEWAY:
+                                            if (tlen >= Constants.FIELDLEN_DEFAULT_GATEWAY)
+                                                defaultGateway = new IPAddress(new byte[4] { buffer[i + 2], buffer[i + 3], buffer[i + 4], buffer[i + 5] });
                                             break;
 
-                                        case 0x0D: // Device Name
+                                        case Constants.FIELD_DEVICE_NAME:
                                             deviceName = Encoding.ASCII.GetString(buffer, i + 2, tlen);
                                             break;
 
-                                        case 0x0C: // Netbios Name... Don't care.
+                                        case Constants.FIELD_CONFIG_ERROR: // Don't care.
                                             break;
 
-                                        case 0x10: // DHCP Setting
-                                            if (tlen >= 1)
+                                        case Constants.FIELD_DHCP_ENABLED:
+                                            if (tlen >= Constants.FIELDLEN_DHCP_ENABLED)
                                                 dhcp = (buffer[i + 2] != 0);
                                             break;
                                     }
@@ -381,7 +381,7 @@ namespace DorlaTra
                             if (device != null)
                             {
                                 // Update the device with new information...
-                                device.UpdateFromDiscovery(macAddressRaw, deviceIp, serverIp, maskIp, deviceName, serverName, dhcp);
+                                device.UpdateFromDiscovery(macAddressRaw, deviceIp, netMask, defaultGateway, deviceName, firmwareVersion, dhcp);
                                 addToList = false;
                             }
                             else
