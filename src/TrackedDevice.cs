@@ -329,7 +329,7 @@ namespace DorlaTra
 				DeviceManager.NotifyDeviceUpdated(DeviceGuid);
 		}
 
-		#endregion Public_Operators
+		#endregion Public_Methods
 
 		#region Properties
 
@@ -905,7 +905,7 @@ namespace DorlaTra
 					if (mbusProtocol != null && string.IsNullOrEmpty(statusMessage))
 					{
 						int results = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_DISPLAY_MODE);
-						if (results > -1 && results < 3)
+						if (results > (int)DisplayModeEnum.UNKNOWN_MIN && results < (int)DisplayModeEnum.UNKNOWN_MAX)
 							displaySettings.DisplayMode = (DisplayModeEnum)results;
 						else
 							displaySettings.DisplayMode = DisplayModeEnum.UNKNOWN_MIN;
@@ -914,7 +914,7 @@ namespace DorlaTra
 						displaySettings.LowFlowCutoff = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_LOW_FLOW_CUTOFF);
 
 						results = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_TOTAL_DISPLAY_FORMAT);
-						if (results > -1 && results < 6)
+						if (results > (int)TotalFormatEnum.UNKNOWN_MIN && results < (int)TotalFormatEnum.UNKNOWN_MAX)
 							displaySettings.TotalFormat = (TotalFormatEnum)results;
 						else
 							displaySettings.TotalFormat = TotalFormatEnum.UNKNOWN_MIN;
@@ -1190,7 +1190,7 @@ namespace DorlaTra
                         {
                             // Product supports multiple input types
                             results = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_SELECTED_INPUT);
-                            if (results > -1 && results < 7)
+                            if (results > (int)SelectedInputEnum.UNKNOWN_MIN && results < (int)SelectedInputEnum.UNKNOWN_MAX)
                                 inputSettings.SelectedInput = (SelectedInputEnum)results;
                             else
 							    inputSettings.SelectedInput = SelectedInputEnum.UNKNOWN_MIN;
@@ -1424,7 +1424,7 @@ namespace DorlaTra
 								if (string.IsNullOrEmpty(statusMessage))
 								{
 									// Confirm the product type is valid before storing
-									if (results > 0 && results < 5)
+									if (results > (int)ProductTypeEnum.UNKNOWN_MIN && results < (int)ProductTypeEnum.UNKNOWN_MAX)
 									{
 										productTypeId = (ProductTypeEnum)results;
 										cachedProductType = null;
@@ -1455,7 +1455,7 @@ namespace DorlaTra
 
 											// Get the display mode and check bounds against the fRate/3 enumeration
 											results = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_DISPLAY_MODE);
-											if (results > -1 && results < 3)
+											if (results > (int)DisplayModeEnum.UNKNOWN_MIN && results < (int)DisplayModeEnum.UNKNOWN_MAX)
 												cachedDisplaySettings.DisplayMode = (DisplayModeEnum)results;
 											else
 												cachedDisplaySettings.DisplayMode = DisplayModeEnum.UNKNOWN_MIN;
@@ -1464,7 +1464,7 @@ namespace DorlaTra
 											cachedDisplaySettings.LowFlowCutoff = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_LOW_FLOW_CUTOFF);
 
 											results = (int)GetModbusValue(ref mbusProtocol, CommandTypeEnum.GET_TOTAL_DISPLAY_FORMAT);
-											if (results > -1 && results < 6)
+											if (results > (int)TotalFormatEnum.UNKNOWN_MIN && results < (int)TotalFormatEnum.UNKNOWN_MAX)
 												cachedDisplaySettings.TotalFormat = (TotalFormatEnum)results;
 											else
 												cachedDisplaySettings.TotalFormat = TotalFormatEnum.UNKNOWN_MIN;
@@ -1585,7 +1585,7 @@ namespace DorlaTra
 					errorCode = 0;
 					for (i = 0; i < CONNECTION_RETRY_COUNT; i++)
 					{
-						MbusRtuMasterProtocol prot = new MbusRtuMasterProtocol("COM" + comPort.ToString(CultureInfo.GetCultureInfo("en-US")), 9600, 8, 1, 0);
+						MbusRtuMasterProtocol prot = new MbusRtuMasterProtocol("COM" + comPort.ToString(CultureInfo.GetCultureInfo("en-US")), 9600, MbusSerialMasterProtocol.SER_DATABITS_8, MbusSerialMasterProtocol.SER_STOPBITS_1, MbusSerialMasterProtocol.SER_PARITY_NONE);
 						prot.setTimeout(1500);
 						errorCode = prot.openProtocol();
 						if (errorCode == 0)
@@ -1600,7 +1600,7 @@ namespace DorlaTra
 						}
 					}
 
-					if (errorCode == 66)
+					if (errorCode == BusProtocolErrors.FTALK_OPEN_ERR)
 						statusMessage = "Device not found";
 					else if (errorCode != 0)
 						statusMessage = "Error establishing connection " + BusProtocolErrors.getBusProtocolErrorText(errorCode);
@@ -1632,7 +1632,7 @@ namespace DorlaTra
 							}
 						}
 
-						if (errorCode == 66)
+						if (errorCode == BusProtocolErrors.FTALK_OPEN_ERR)
 							statusMessage = "Device not found";
 						else if (errorCode != 0)
 							statusMessage = "Error establishing connection " + BusProtocolErrors.getBusProtocolErrorText(errorCode);
@@ -1783,7 +1783,7 @@ namespace DorlaTra
 						}
 					}
 
-					if (errorCode == 66)
+					if (errorCode == BusProtocolErrors.FTALK_OPEN_ERR)
 						statusMessage = "Device not found";
 					else if (errorCode != 0)
 						statusMessage = "Error establishing connection " + BusProtocolErrors.getBusProtocolErrorText(errorCode);
@@ -1895,7 +1895,7 @@ namespace DorlaTra
 						}
 					}
 
-					if (errorCode == 66)
+					if (errorCode == BusProtocolErrors.FTALK_OPEN_ERR)
 						statusMessage = "Device not found";
 					else if (errorCode != 0)
 						statusMessage = "Error establishing connection " + BusProtocolErrors.getBusProtocolErrorText(errorCode);
@@ -2234,7 +2234,7 @@ namespace DorlaTra
 
 				for (int i = 0; i < ltLogs.Count; i++)
 				{
-					LogRecord lr = (LogRecord)ltLogs[i];
+					LogRecord lr = ltLogs[i];
 					logDeltaTimes[i] = Convert.ToInt32(Math.Ceiling(lr.EventTime.Subtract(currLog).TotalMilliseconds / 100));
 					logValues[i] = lr.Value;
 				}
@@ -2279,7 +2279,7 @@ namespace DorlaTra
 
 				for (int i = 0; i < AlarmLogs.Count; i++)
 				{
-					AlarmLog al = (AlarmLog)AlarmLogs[i];
+					AlarmLog al = AlarmLogs[i];
 
 					alarmLogGuids[i] = al.AlarmGuid.ToString("N");
 					alarmLogDates[i] = al.TriggerDate.ToBinary();
