@@ -26,7 +26,7 @@ namespace DorlaTra
 		public void LoadForm(TrackedDevice device)
 		{
 			curDevice = device;
-			password.Value = device.GetPasword();
+			password.Value = device.GetPassword();
 		}
 
 		public void btnSave_Click(object sender, EventArgs e)

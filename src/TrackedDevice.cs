@@ -1064,7 +1064,7 @@ namespace DorlaTra
 			return saved;
 		}
 
-		public int GetPasword()
+		public int GetPassword()
 		{
 			int password = 0;
 

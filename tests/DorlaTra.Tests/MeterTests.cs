@@ -199,9 +199,9 @@ namespace DorlaTra.Tests
 				Assert.Equal(TotalFormatEnum.TENTHS, display.TotalFormat);
 				Assert.True(display.GrandTotalEnabled);
 
-				Assert.Equal(1234, device.GetPasword());
+				Assert.Equal(1234, device.GetPassword());
 				Assert.True(device.SavePassword(4321));
-				Assert.Equal(4321, device.GetPasword());
+				Assert.Equal(4321, device.GetPassword());
 
 				Assert.True(device.SetDAC4mA(812));
 				Assert.True(device.SetDAC20mA(3977));
