@@ -226,7 +226,7 @@ namespace DorlaTra
             sb.Append(" at ");
             // "F" is the current culture's full date and long time pattern.
             sb.Append(triggerTime.ToString("F"));
-            return sb.ToString() as string;
+            return sb.ToString();
         }
         #endregion
 
@@ -244,7 +244,7 @@ namespace DorlaTra
 
             fmt.Serialize(memStream, values);
 
-            return memStream.ToArray() as byte[];
+            return memStream.ToArray();
         }
 
 		/// <summary>
@@ -279,7 +279,7 @@ namespace DorlaTra
 			values[6] = this.EnablePopup;
 			values[7] = this.EnableEmail;
 			values[8] = this.EmailSubject;
-			values[9] = this.RecipientList.ToArray() as string[];
+			values[9] = this.RecipientList.ToArray();
 
 			values[10] = this.IsTriggered;
 
@@ -290,14 +290,14 @@ namespace DorlaTra
 
 			values[12] = this.EmailNeedsSent;
             values[13] = this.PopupNeedsDisplayed;
-            values[14] = this.TriggerValuesList.ToArray() as float[];
-            values[15] = this.TriggerTimesList.ToArray() as DateTime[];
+            values[14] = this.TriggerValuesList.ToArray();
+            values[15] = this.TriggerTimesList.ToArray();
 
             values[16] = this.AlarmGuid;
             values[17] = this.NotificationIntervalSeconds;
             values[18] = this.ThresholdMinutes;
 
-			return values as object[];
+			return values;
 		}
 
 		public static AlarmConfiguration Deserialize_V2(byte[] data)
@@ -357,7 +357,7 @@ namespace DorlaTra
             if (values.Length >= 19)
                 ac.ThresholdMinutes = (int)values[18];
 
-			return ac as AlarmConfiguration;
+			return ac;
 		}
 
 		/// <summary>

@@ -76,7 +76,7 @@ namespace DorlaTra
 				// tick and bounds the grid, alarm lines and axis band.
 				for (int i = 0; i <= horizMarkerInfo.Marks; ++i) {
 					x = Convert.ToInt32(Math.Floor(firstMark.Subtract(horizMarkerInfo.DateOrigin).TotalSeconds * pixelsPerMarkX));
-					g.DrawLine(shadowPen, x, TOP_CHART_MARGIN, x, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT);
+					g.DrawLine(shadowPen, x, TOP_CHART_MARGIN, x, bitmap.Height - HORIZONTAL_AXIS_HEIGHT);
 					lastMarkPos = Convert.ToInt32(Math.Floor(firstMark.Subtract(horizMarkerInfo.DateOrigin).TotalSeconds * pixelsPerMarkX));
 					// Each step adds both intervals; the axis info sets only one of them, so the
 					// other adds nothing.
@@ -90,7 +90,7 @@ namespace DorlaTra
 					markVal = minValue + ((maxValue - minValue) / 5 * i);
 					// Zero values sit at the top of the axis band and grow upward, since bitmap y
 					// grows downward.
-					y = (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT - Convert.ToInt32(Math.Floor((markVal - minValue) * pixelsPerMarkY));
+					y = bitmap.Height - HORIZONTAL_AXIS_HEIGHT - Convert.ToInt32(Math.Floor((markVal - minValue) * pixelsPerMarkY));
 					g.DrawLine(shadowPen, 0, y, lastMarkPos, y);
 				}
 				
@@ -121,13 +121,13 @@ namespace DorlaTra
                                 if (thisVal < (float)minValue) thisVal = (float)minValue;
                                 x = Convert.ToInt32(Math.Floor(record.EventTime.Subtract(horizMarkerInfo.DateOrigin).TotalSeconds * pixelsPerMarkX));
                                 int yOffset = Convert.ToInt32(Math.Floor((thisVal - (float)minValue) * pixelsPerMarkY));
-                                Point nextPoint = new Point(x, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT - yOffset);
+                                Point nextPoint = new Point(x, bitmap.Height - HORIZONTAL_AXIS_HEIGHT - yOffset);
                                 // The first point in range has no predecessor, so it is joined to
                                 // itself. A point that truly lands at (0,0) also resets the join.
                                 if (Point.Empty.Equals(thisPoint)) thisPoint = nextPoint;
                                 // Shades the strip between the segment and the baseline, giving
                                 // the filled area under the line.
-                                g.FillPolygon(shadowBrush, new Point[] { thisPoint, nextPoint, new Point(nextPoint.X, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT), new Point(thisPoint.X, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT) });
+                                g.FillPolygon(shadowBrush, new Point[] { thisPoint, nextPoint, new Point(nextPoint.X, bitmap.Height - HORIZONTAL_AXIS_HEIGHT), new Point(thisPoint.X, bitmap.Height - HORIZONTAL_AXIS_HEIGHT) });
                                 g.DrawLine(chartPen, thisPoint.X, thisPoint.Y, nextPoint.X, nextPoint.Y);
                                 // Below 1/30 pixel per second, i.e. more than 30 s per pixel, the
                                 // point marks are drawn smaller.
@@ -156,7 +156,7 @@ namespace DorlaTra
 							// so no misleading edge line appears.
 							if ((thisVal <= (float)maxValue) && (thisVal >= (float)minValue)) {
 								int yOffset = Convert.ToInt32(Math.Floor((thisVal - (float)minValue) * pixelsPerMarkY));
-								y = (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT - yOffset;
+								y = bitmap.Height - HORIZONTAL_AXIS_HEIGHT - yOffset;
 								g.DrawLine(alarmLinePen, 0, y, lastMarkPos, y);
 							}
 						}
@@ -164,7 +164,7 @@ namespace DorlaTra
 				}
 
 				/* Paint axis */
-				backgroundRect = new Rectangle(0, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT, lastMarkPos + 1, HORIZONTAL_AXIS_HEIGHT);
+				backgroundRect = new Rectangle(0, bitmap.Height - HORIZONTAL_AXIS_HEIGHT, lastMarkPos + 1, HORIZONTAL_AXIS_HEIGHT);
 				g.FillRectangle(Brushes.LightBlue, backgroundRect);
 
 				/* Draw axis dates */
@@ -185,10 +185,10 @@ namespace DorlaTra
 					// A label is drawn only if it starts right of the previous label and fits
 					// before the last tick; the tick mark is drawn either way.
 					if (lastMarkX < x && x + dateSize.Width <= lastMarkPos) {
-						g.DrawString(firstMark.ToString(format, new System.Globalization.CultureInfo("en-US")), fnt, Brushes.Black, x, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT + 2);
+						g.DrawString(firstMark.ToString(format, new System.Globalization.CultureInfo("en-US")), fnt, Brushes.Black, x, bitmap.Height - HORIZONTAL_AXIS_HEIGHT + 2);
 						lastMarkX = x + Convert.ToInt32(Math.Ceiling((double)dateSize.Width));
 					}
-					g.DrawLine(gridPen, x, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT - 5, x, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT);
+					g.DrawLine(gridPen, x, bitmap.Height - HORIZONTAL_AXIS_HEIGHT - 5, x, bitmap.Height - HORIZONTAL_AXIS_HEIGHT);
 					firstMark = firstMark.Add(horizMarkerInfo.TimeInterval).AddMonths(horizMarkerInfo.MonthInterval);
 				}
 
@@ -199,7 +199,7 @@ namespace DorlaTra
 				for (int i = 1; i < 6; ++i) {
 					String format = "#0";
 					markVal = minValue + ((maxValue - minValue) / 5 * i);
-					g.DrawString(markVal.ToString(format, new System.Globalization.CultureInfo("en-US")), fnt, Brushes.Black, (float)bitmap.Width - totalSize.Width - RIGHT_AXIS_INDENT - RIGHT_AXIS_MARGIN, (int)bitmap.Height - HORIZONTAL_AXIS_HEIGHT - Convert.ToInt32(Math.Floor((markVal - minValue) * pixelsPerMarkY)));
+					g.DrawString(markVal.ToString(format, new System.Globalization.CultureInfo("en-US")), fnt, Brushes.Black, (float)bitmap.Width - totalSize.Width - RIGHT_AXIS_INDENT - RIGHT_AXIS_MARGIN, bitmap.Height - HORIZONTAL_AXIS_HEIGHT - Convert.ToInt32(Math.Floor((markVal - minValue) * pixelsPerMarkY)));
 				}
 
 			}

@@ -131,8 +131,7 @@ namespace DorlaTra {
                     break;
                 case FILE_FORMAT_VERSION.V3:
                     EmailConfiguration.Current = EmailConfiguration.Deserialize_V3((Object[])objs[1]);
-                    object[][] contentArray = null;
-                    contentArray = (object[][])objs[2];
+                    object[][] contentArray = (object[][])objs[2];
                     if (contentArray != null)
                     {
                         TrackedDevice device;
@@ -310,7 +309,7 @@ namespace DorlaTra {
                 while (errFileInfo.Exists)
                 {
                     idx++;
-                    errFileName = logFileInfo.Directory.FullName + @"\datalog.err" + idx.ToString(); ;
+                    errFileName = logFileInfo.Directory.FullName + @"\datalog.err" + idx.ToString();
                     errFileInfo = new FileInfo(errFileName);
                 }
                 // File.Move leaves logFileInfo on the log's own name, where later saves go

@@ -169,10 +169,8 @@ namespace DorlaTra
             htmlForBody.AppendLine("<br /><br />");
 
             AxisInfo haxInfo = ChartRenderer.CalculateHorizontalAxisInfo(device.LoggedData.FirstLogEventTime, device.LoggedData.LastLogEventTime);
-            DateTime xMin = haxInfo.DateOrigin;
-            DateTime xRange = haxInfo.DateExtent;
 
-            Bitmap image = ChartRenderer.DrawChart(672, 238, device, xMin, xRange, device.MinChartValue, device.MaxChartValue);
+            Bitmap image = ChartRenderer.DrawChart(672, 238, device, haxInfo.DateOrigin, haxInfo.DateExtent, device.MinChartValue, device.MaxChartValue);
             MemoryStream ms = new MemoryStream();
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
             image.Dispose();
@@ -728,10 +726,9 @@ namespace DorlaTra
       values[6] = Verified;
       values[7] = ThrottleSetting;
 
-      DateTime time = DateTime.MinValue;
       // DateTime.MinValue, meaning never sent, is stored as null, and reading it back leaves the
       // default in place.
-      if (time.Equals(LastSendSuccess))
+      if (DateTime.MinValue.Equals(LastSendSuccess))
         values[8] = null;
       else
         values[8] = LastSendSuccess;

@@ -165,9 +165,7 @@ namespace DorlaTra
 					{
 						case WaitHandle.WaitTimeout:
 						default:
-							QueueJob nextJob = null;
-
-							nextJob = pendingJobs.Dequeue();
+							QueueJob nextJob = pendingJobs.Dequeue();
 							// Keeps draining due jobs until none are returned or stop is
 							// signalled, checking stop before each job.
 							while (!stopEventWaitHandle.WaitOne(0, false) && nextJob != null)

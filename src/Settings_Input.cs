@@ -463,7 +463,7 @@ namespace DorlaTra
         private void linearList_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The desired row count: index 0 means 2 rows.
-            int val = Convert.ToInt32(linearList.SelectedIndex + 2);
+            int val = linearList.SelectedIndex + 2;
             int currentCount = linearGridView.Rows.Count;
             if (currentCount > 0)
             {

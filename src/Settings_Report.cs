@@ -421,8 +421,7 @@ namespace DorlaTra
                 {
                     foreach (ReportDeviceInfo di in tempList)
                     {
-                        ReportDeviceInfo ri = di;
-                        deviceInfoList.Remove(ri);
+                        deviceInfoList.Remove(di);
                     }
                     DisplayDevices(null);
                 }
