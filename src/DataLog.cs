@@ -54,7 +54,7 @@ namespace DorlaTra {
 
             // Package up the pieces into an array
             object[] objs = new object[4];
-            objs[0] = 3; // Version
+            objs[0] = (int)FILE_FORMAT_VERSION.V3; // Version
             objs[1] = EmailConfiguration.Current.Serialize_V3(); // Email
             objs[2] = deviceBytes.ToArray();
             objs[3] = reportBytes.ToArray();

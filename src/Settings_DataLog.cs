@@ -541,9 +541,8 @@ namespace DorlaTra
 
         private void AlarmTypeList_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Indexes 2 and 3 are "increases by" and "decreases by". Only these change alarms use
-            // a time frame.
-            if ((AlarmTypeList.SelectedIndex == 2) || (AlarmTypeList.SelectedIndex == 3))
+            // Only the "increases by" and "decreases by" change alarms use a time frame.
+            if ((AlarmTypeList.SelectedIndex == (int)AlarmTypeEnum.INCREASES_BY) || (AlarmTypeList.SelectedIndex == (int)AlarmTypeEnum.DECREASES_BY))
             {
                 timeFrameLbl.Visible = true;
                 lstTimeFrame.Visible = true;

@@ -440,7 +440,7 @@ namespace DorlaTra
                 }
                 else if (i == linearGridView.Rows.Count - 1)
                 {
-                    if (inputList.SelectedIndex == 3 || inputList.SelectedIndex == 4)
+                    if (inputList.SelectedIndex == (int)SelectedInputEnum.INPUT_FREQ || inputList.SelectedIndex == (int)SelectedInputEnum.INPUT_PULSE)
                         selRead = false;
                     else
                         selRead = true;
@@ -488,31 +488,31 @@ namespace DorlaTra
             samplePeriodLbl.Visible = samplePeriod.Visible = false;
             switch (inputList.SelectedIndex)
             {
-                case 0:
+                case (int)SelectedInputEnum.INPUT_4mA_20mA:
                     {
                         minLinearizationValue = 4;
                         maxLinearizationValue = 20;
                         break;
                     }
-                case 1:
+                case (int)SelectedInputEnum.INPUT_0V_5V:
                     {
                         minLinearizationValue = 0;
                         maxLinearizationValue = 5;
                         break;
                     }
-                case 2:
+                case (int)SelectedInputEnum.INPUT_0V_10V:
                     {
                         minLinearizationValue = 0;
                         maxLinearizationValue = 10;
                         break;
                     }
-                case 3: // Frequency
+                case (int)SelectedInputEnum.INPUT_FREQ:
                     {
                         minLinearizationValue = 0;
                         maxLinearizationValue = 30000;
                         break;
                     }
-                case 4: // Pulse
+                case (int)SelectedInputEnum.INPUT_PULSE:
                     {
                         samplePeriodLbl.Visible = samplePeriod.Visible = true;
                         minLinearizationValue = 0;

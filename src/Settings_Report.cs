@@ -535,18 +535,18 @@ namespace DorlaTra
         }
 
         /// <summary>
-        /// Both panels share one location. Index 1 shows the oil activity fields, and any other
-        /// index shows the summary panel.
+        /// Both panels share one location. The smart oil activity report shows the oil activity
+        /// fields, and any other index shows the summary panel.
         /// </summary>
         private void lstReportType_SelectedIndexChanged(object sender, EventArgs e)
         {
             switch (lstReportType.SelectedIndex)
             {
-                case 1:
+                case (int)ReportTypeEnum.SMART_OIL_ACTIVITY:
                     pnlSummary.Visible = false;
                     pnlSmartOil.Visible = true;
                     break;
-                case 0:
+                case (int)ReportTypeEnum.SUMMARY:
                 default:
                     pnlSummary.Visible = true;
                     pnlSmartOil.Visible = false;

@@ -54,7 +54,7 @@ namespace DorlaTra.Modbus
 			registerNumber--;
 			// Build the message to request the input registers
 			message[0] = address;
-			message[1] = 4;
+			message[1] = (byte)OpCodeEnum.READ_INPUT;
 
 			message[2] = (byte)(registerNumber >> 8);
 			message[3] = (byte)registerNumber;
