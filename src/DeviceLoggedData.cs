@@ -111,12 +111,12 @@ namespace DorlaTra
         {
             get
             {
-                int num = 0;
+                int count = 0;
                 lock (logRecords)
                 {
-                    num = logRecords.Count;
+                    count = logRecords.Count;
                 }
-                return num;
+                return count;
             }
         }
 

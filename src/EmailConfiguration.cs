@@ -388,7 +388,7 @@ namespace DorlaTra
     /// </summary>
     private List<SmartOilRecord> BuildSmartOilRecordList(ReportConfiguration report, DateTime reportStart, DateTime reportEnd)
     {
-      List<SmartOilRecord> smartOilRecord = new List<SmartOilRecord>();
+      List<SmartOilRecord> smartOilRecords = new List<SmartOilRecord>();
       TrackedDevice filterDevice = DeviceManager.GetDevice(report.FilterDeviceGuid);
       TrackedDevice freshOilSensor = DeviceManager.GetDevice(report.FreshOilDeviceGuid);
       TrackedDevice usedOilSensor = DeviceManager.GetDevice(report.UsedOilDeviceGuid);
@@ -398,7 +398,7 @@ namespace DorlaTra
         SmartOilRecord record = new SmartOilRecord();
         record.FilterOnDate = reportStart;
         record.FilterOffDate = reportStart;
-        smartOilRecord.Add(record);
+        smartOilRecords.Add(record);
         
         // These records hold accumulated run time. Between two readings, an increase means the
         // filter was running; no increase means it was off.
@@ -435,7 +435,7 @@ namespace DorlaTra
                     // The run ends at the last reading that was still part of the rise. In the
                     // example above, a reading at 10:03=7 ends the run at 10:02.
                     current.FilterOffDate = prev.EventTime;
-                    smartOilRecord.Add(current);
+                    smartOilRecords.Add(current);
                     current = null; // begin again
 
                   }
@@ -452,7 +452,7 @@ namespace DorlaTra
         if (null  != current)
         {
           current.FilterOffDate = prev.EventTime;
-          smartOilRecord.Add(current);
+          smartOilRecords.Add(current);
           current = null; // begin again
         }
 
@@ -460,7 +460,7 @@ namespace DorlaTra
         SmartOilRecord lastRecord = new SmartOilRecord();
         lastRecord.FilterOnDate = reportEnd;
         lastRecord.FilterOffDate = reportEnd;
-        smartOilRecord.Add(lastRecord);
+        smartOilRecords.Add(lastRecord);
       }
 
       if (freshOilSensor != null)
@@ -470,7 +470,7 @@ namespace DorlaTra
         List<LogRecord> logRecords = freshOilSensor.LoggedData.GetAllLogRecords();
         int i = 0;
         float value = 0;
-        foreach(SmartOilRecord record in smartOilRecord)
+        foreach(SmartOilRecord record in smartOilRecords)
         {
           // A row with no new reading at or before its time keeps the previous row's level. The
           // first row starts at 0.
@@ -494,7 +494,7 @@ namespace DorlaTra
         List<LogRecord> logRecords = usedOilSensor.LoggedData.GetAllLogRecords();
         int i = 0;
         float value = 0;
-        foreach (SmartOilRecord record in smartOilRecord)
+        foreach (SmartOilRecord record in smartOilRecords)
         {
           // Used oil levels follow the same rule as fresh oil levels.
           record.UsedOilLevel = value;
@@ -512,7 +512,7 @@ namespace DorlaTra
         }
       }
 
-      return smartOilRecord;
+      return smartOilRecords;
     }
 
     /// <summary>

@@ -93,16 +93,16 @@ namespace DorlaTra
             // Remembers the first listed version as the fallback when no range matches.
             ProductVersion pvFirst = null;
 
-            foreach (ProductVersion aa in ProductVersions)
+            foreach (ProductVersion pv in ProductVersions)
             {
-                if (pvFirst == null) pvFirst = aa;
+                if (pvFirst == null) pvFirst = pv;
                 // The 0.001 tolerance absorbs floating point error in stored versions, e.g. 2.0
                 // still matches a range with MinSoftwareVersion 2.0005. Ranges are checked in list
                 // order and the first hit wins, so overlapping ranges resolve to the earlier
                 // entry.
-                if (softwareVersion >= aa.MinSoftwareVersion - .001 && softwareVersion <= aa.MaxSoftwareVersion + .001)
+                if (softwareVersion >= pv.MinSoftwareVersion - .001 && softwareVersion <= pv.MaxSoftwareVersion + .001)
                 {
-                    pvFinal = aa;
+                    pvFinal = pv;
                     break;
                 }
             }

@@ -42,10 +42,10 @@ namespace DorlaTra
         /// Refresh interval values in seconds and their matching display names. Two parallel lists
         /// are kept so the combo box shows one list while the other holds the value that is recorded.
         /// </summary>
-        static double[] LoggingIntervalSeconds = new double[] { 3.0, 30.0, 60.0, 300.0,   //  3 Seconds, 30 Seconds,  1 Minute, 5 Minutes
+        static double[] RefreshIntervalSeconds = new double[] { 3.0, 30.0, 60.0, 300.0,   //  3 Seconds, 30 Seconds,  1 Minute, 5 Minutes
                                                               600.0, 900.0, 1800.0, 3600.0, //  10 Minutes, 15 Minutes, 30 Minutes, 1 Hour
                                                               86400.0, 604800.0 };          // 1 Day, 1 Week
-        static string[] LoggingIntervalNames = new string[] { "3 Seconds", "30 Seconds", "1 Minute", "5 Minutes",     //  3 Seconds, 30 Seconds,  1 Minute, 5 Minutes
+        static string[] RefreshIntervalNames = new string[] { "3 Seconds", "30 Seconds", "1 Minute", "5 Minutes",     //  3 Seconds, 30 Seconds,  1 Minute, 5 Minutes
                                                               "10 Minutes", "15 Minutes", "30 Minutes", "1 Hour",    //  10 Minutes, 15 Minutes, 30 Minutes, 1 Hour
                                                               "1 Day", "1 Week" };                                  //  1 Day, 1 Week
 
@@ -63,7 +63,7 @@ namespace DorlaTra
             //
             // Populate Refresh Interval List
             //
-            this.lstRefreshInterval.Items.AddRange(LoggingIntervalNames);
+            this.lstRefreshInterval.Items.AddRange(RefreshIntervalNames);
 
             // The blank first entry makes each item's index equal its Modbus address (1 to 126).
             // Index 0 means no address is set.
@@ -88,11 +88,11 @@ namespace DorlaTra
             //
             // Set the refresh interval list to the current value by searching the values to find the match of the interval
             //
-            for (int i = 0; i < Settings_Connections.LoggingIntervalSeconds.Length; i++)
+            for (int i = 0; i < Settings_Connections.RefreshIntervalSeconds.Length; i++)
             {
                 // Exact double match against the table. An interval not in the table leaves index
                 // 0 selected, so a save then records 3 seconds.
-                if (Settings_Connections.LoggingIntervalSeconds[i] == device.QueryIntervalSeconds)
+                if (Settings_Connections.RefreshIntervalSeconds[i] == device.QueryIntervalSeconds)
                 {
                     this.lstRefreshInterval.SelectedIndex = i;
                     break;
@@ -170,7 +170,7 @@ namespace DorlaTra
             //
             // Logging Rate Setting
             //
-            double queryIntervalSeconds = LoggingIntervalSeconds[this.lstRefreshInterval.SelectedIndex];
+            double queryIntervalSeconds = RefreshIntervalSeconds[this.lstRefreshInterval.SelectedIndex];
             // The query cycle is reset only when the interval actually changes.
             if (device.QueryIntervalSeconds != queryIntervalSeconds)
             {

@@ -469,15 +469,15 @@ namespace DorlaTra
             {
                 // The last row is held aside and added back at the end, so its values stay in the
                 // final position. New rows go in before it as 0, 0.
-                DataGridViewRow secondRow = linearGridView.Rows[linearGridView.Rows.Count - 1];
-                linearGridView.Rows.Remove(secondRow);
+                DataGridViewRow lastRow = linearGridView.Rows[linearGridView.Rows.Count - 1];
+                linearGridView.Rows.Remove(lastRow);
                 if (val > currentCount)
                     for (int i = 0; i < val - currentCount; i++)
                         linearGridView.Rows.Add(new object[] { 0, 0 });
                 else
                     for (int i = (currentCount - 1); i > val - 1; i--)
                         linearGridView.Rows.RemoveAt(i - 1);
-                linearGridView.Rows.Add(secondRow);
+                linearGridView.Rows.Add(lastRow);
                 manageLinearizationBoundaries();
             }
         }
