@@ -99,8 +99,9 @@ namespace DorlaTra
 
 			if (loadSucceeded)
 			{
-				// Blocks until the dialog closes; the FormClosed handler then hides the mask.
-				this.ShowDialog();
+				// Blocks until the dialog closes; the FormClosed handler then hides the mask. The
+				// mask is handed over so that it stays the owner whichever window is active.
+				this.ShowDialog(currentMask);
 			}
 			else
 			{

@@ -44,6 +44,15 @@ namespace DorlaTra.Tests
 			});
 			Assert.Equal(0, onComPort.ComPort);
 			Assert.Equal(DeviceStateEnum.NEGOTIATING, onComPort.State);
+
+			// With the main window reported active by a window manager, Save still finds the mask
+			dialog = new Settings_Connections();
+			Dialogs.ShowWithMaskOverActiveParent(dialog, device, delegate
+			{
+				Dialogs.Find<TextBox>(dialog, "txtDeviceName").Text = "Boiler return";
+				dialog.btnSave_Click(null, null);
+			});
+			Assert.Equal("Boiler return", device.DeviceName);
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace DorlaTra.Tests
@@ -79,6 +80,46 @@ namespace DorlaTra.Tests
 				dialog.ShowWithMask(parent, report);
 			}
 		}
+
+		/// <summary>
+		/// Shows a settings dialog as above, but from the program's message loop with the parent
+		/// reported active (the root window's _NET_ACTIVE_WINDOW), as a window manager does.
+		/// </summary>
+		public static void ShowWithMaskOverActiveParent(BaseForm dialog, TrackedDevice device, Action action)
+		{
+			using (Form parent = new Form())
+			{
+				parent.Shown += delegate
+				{
+					IntPtr display = XOpenDisplay(IntPtr.Zero);
+					IntPtr activeWindow = XInternAtom(display, "_NET_ACTIVE_WINDOW", false);
+					IntPtr window = parent.Handle;
+					// Type 33 is XA_WINDOW, mode 0 replaces the value
+					XChangeProperty(display, XDefaultRootWindow(display), activeWindow, (IntPtr)33, 32, 0, ref window, 1);
+					XSync(display, false);
+					try
+					{
+						dialog.Shown += delegate { action(); };
+						dialog.ShowWithMask(parent, device);
+					}
+					finally
+					{
+						XDeleteProperty(display, XDefaultRootWindow(display), activeWindow);
+						XCloseDisplay(display);
+						parent.Close();
+					}
+				};
+				Application.Run(parent);
+			}
+		}
+
+		[DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+		[DllImport("libX11")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+		[DllImport("libX11")] private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+		[DllImport("libX11")] private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
+		[DllImport("libX11")] private static extern int XDeleteProperty(IntPtr display, IntPtr window, IntPtr property);
+		[DllImport("libX11")] private static extern int XSync(IntPtr display, bool discard);
+		[DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
 
 		/// <summary>
 		/// Answers the message boxes that a failed load or save shows, closing the dialog too, so
